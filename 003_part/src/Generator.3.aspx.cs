@@ -1732,7 +1732,7 @@ public partial class Generator : System.Web.UI.Page
                                 // End months 3, 6, 9 and 12 drop this last Rok entirely.
                                 etp.RemoveChild(rokNode);
                             }
-                            if (month > month2)
+                            else if (month > month2)
                             {
                                 etp.RemoveChild(rokNode);
                             }

@@ -8,10 +8,7 @@ using System.Web.UI.HtmlControls;
 using System.Xml;
 using System.Xml.Xsl;
 using ICSharpCode.SharpZipLib.Zip;
-using RPO_WD.ogloszenie;
-using FSLib.Web.CompositeXslt;
 using System.Xml.XPath;
-using RPO_WD.ogloszenie.xsl;
 
 public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
 {

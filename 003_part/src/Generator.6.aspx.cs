@@ -13,7 +13,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using System.Web.UI.DataVisualization.Charting;
 using System.Collections.Generic;
 
 public partial class Generator : System.Web.UI.Page

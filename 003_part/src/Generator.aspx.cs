@@ -8,7 +8,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Xml;
 using System.Xml.Xsl;
 using ICSharpCode.SharpZipLib.Zip;
-using Brisaro;
 
 public partial class Generator : Page
 {

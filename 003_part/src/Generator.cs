@@ -106,7 +106,7 @@ public partial class Generator : System.Web.UI.Page
     private XmlDocument PobierzDaneZFormularza(XmlDocument _xmlDoc)
     {
         //wczytanie danych z formularza
-        Byte[] bytes = Request.BinaryRead(Request.TotalBytes);
+        Byte[] bytes = Request.BinaryRead(Request.TotalBytes - (int)Request.InputStream.Position);
         String requestString = System.Text.Encoding.GetEncoding("Windows-1250").GetString(bytes);
 
         System.Collections.Specialized.NameValueCollection pageParams = new System.Collections.Specialized.NameValueCollection();
@@ -339,7 +339,6 @@ public partial class Generator : System.Web.UI.Page
                             double sumaWszystkichStingow = 0;
                             if (double.TryParse(tmpStr.Replace(".", ","), out sumaWszystkichStingow))
                             {
-                                sumStringowSTS1 = sumaWszystkichStingow;
                             }
                             currentString = tmpStr;
                             stringToAdd = tmpStr;

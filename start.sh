@@ -1,0 +1,42 @@
+#!/usr/bin/env bash
+# Builds and stages the site, then serves it on 127.0.0.1:$PORT (default 8080) with Debian's
+# fastcgi-mono-server4 behind nginx; Ctrl-C stops both.
+set -euo pipefail
+cd "$(dirname "$0")"
+PORT=${PORT:-8080}
+FASTCGI_PORT=${FASTCGI_PORT:-$((PORT + 1))}
+VERSION_PORT=${VERSION_PORT:-$((PORT + 2))}
+dotnet build web/GWA.Web.csproj -nologo -v q
+SITE=$PWD/out/site
+RUN=$PWD/out/run-$PORT
+mkdir -p "$RUN/logs"
+cat > "$RUN/nginx.conf" <<CONF
+daemon off;
+pid $RUN/nginx.pid;
+error_log $RUN/logs/error.log;
+events { worker_connections 64; }
+http {
+  access_log $RUN/logs/access.log;
+  client_body_temp_path $RUN/body; fastcgi_temp_path $RUN/fastcgi; proxy_temp_path $RUN/proxy;
+  uwsgi_temp_path $RUN/uwsgi; scgi_temp_path $RUN/scgi;
+  client_max_body_size 20m;
+  server {
+    listen 127.0.0.1:$PORT;
+    root $SITE;
+    location / {
+      fastcgi_pass 127.0.0.1:$FASTCGI_PORT;
+      include /etc/nginx/fastcgi_params;
+      fastcgi_param PATH_INFO "";
+      fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+    }
+  }
+}
+CONF
+export MONO_IOMAP=all
+fastcgi-mono-server4 /applications=/:"$SITE" /socket=tcp:127.0.0.1:$FASTCGI_PORT > "$RUN/logs/fastcgi.log" 2>&1 &
+FASTCGI_PID=$!
+nginx -c "$RUN/nginx.conf" -p "$RUN" &
+NGINX_PID=$!
+trap 'kill $FASTCGI_PID $NGINX_PID 2>/dev/null' INT TERM EXIT
+echo "Editor: http://127.0.0.1:$PORT/Generator.aspx"
+wait
