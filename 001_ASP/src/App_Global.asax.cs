@@ -96,7 +96,7 @@ public class global_asax : HttpApplication
 
             // Session can be unavailable when the error happens outside a request with session
             // state.
-            if (Session != null && Session["DirName"] != null)
+            if (Context.Session != null && Session["DirName"] != null)
             {
                 sw.Write(Session["DirName"].ToString() + "\n" + info + "\n\n");
             }
