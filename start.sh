@@ -1,13 +1,16 @@
 #!/usr/bin/env bash
 # Builds and stages the site, then serves it on 127.0.0.1:$PORT (default 8080) with Debian's
-# fastcgi-mono-server4 behind nginx; Ctrl-C stops both.
+# fastcgi-mono-server4 behind nginx; Ctrl-C stops both. The same nginx serves the stand-in for the
+# version server (stubs/version-server) on $VERSION_PORT, which the web process reaches as its HTTP
+# proxy; VERSION_SERVER=off leaves it out. SITE names another staged copy of the site.
 set -euo pipefail
 cd "$(dirname "$0")"
 PORT=${PORT:-8080}
 FASTCGI_PORT=${FASTCGI_PORT:-$((PORT + 1))}
 VERSION_PORT=${VERSION_PORT:-$((PORT + 2))}
+VERSION_DIR=${VERSION_DIR:-$PWD/stubs/version-server}
 dotnet build web/GWA.Web.csproj -nologo -v q
-SITE=$PWD/out/site
+SITE=${SITE:-$PWD/out/site}
 RUN=$PWD/out/run-$PORT
 mkdir -p "$RUN/logs"
 cat > "$RUN/nginx.conf" <<CONF
@@ -30,9 +33,10 @@ http {
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
     }
   }
+$( [ "${VERSION_SERVER:-on}" = off ] || echo "server { listen 127.0.0.1:$VERSION_PORT; root $VERSION_DIR; }" )
 }
 CONF
-export MONO_IOMAP=all
+export MONO_IOMAP=all http_proxy=http://127.0.0.1:$VERSION_PORT no_proxy=127.0.0.1,localhost
 fastcgi-mono-server4 /applications=/:"$SITE" /socket=tcp:127.0.0.1:$FASTCGI_PORT > "$RUN/logs/fastcgi.log" 2>&1 &
 FASTCGI_PID=$!
 nginx -c "$RUN/nginx.conf" -p "$RUN" &
