@@ -17,7 +17,8 @@ function attr(tag, name) {
 // [name, value] of each field the browser would send, in document order.
 function formFields(html) {
   const fields = [];
-  const re = /<input\b[^>]*>|<select\b[^>]*>[\s\S]*?<\/select>|<textarea\b[^>]*>[\s\S]*?<\/textarea>/gi;
+  const tag = '(?:[^>"]|"[^"]*")*>';
+  const re = new RegExp('<input\\b' + tag + '|<select\\b' + tag + '[\\s\\S]*?</select>|<textarea\\b' + tag + '[\\s\\S]*?</textarea>', 'gi');
   for (const [tag] of html.matchAll(re)) {
     const name = attr(tag, 'name');
     if (!name) continue;
@@ -26,7 +27,7 @@ function formFields(html) {
       const chosen = options.find(o => /\sselected/i.test(o)) || options[0];
       fields.push([name, chosen ? attr(chosen, 'value') : '']);
     } else if (/^<textarea/i.test(tag)) {
-      fields.push([name, decode(tag.replace(/^<textarea[^>]*>|<\/textarea>$/gi, ''))]);
+      fields.push([name, decode(tag.replace(/^<textarea(?:[^>"]|"[^"]*")*>|<\/textarea>$/gi, ''))]);
     } else {
       const type = (attr(tag, 'type') || 'text').toLowerCase();
       if (['button', 'submit', 'file', 'checkbox', 'radio', 'image'].includes(type)) continue;
