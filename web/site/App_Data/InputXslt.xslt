@@ -134,7 +134,10 @@
   </xsl:template>
 
   <xsl:template match="*" mode="line">
-    <tr><td class="label"><xsl:call-template name="label" /></td><td><xsl:apply-templates select="." mode="input" /></td></tr>
+    <tr>
+      <xsl:if test="starts-with(name(), 'LastData')"><xsl:attribute name="style">display:none</xsl:attribute></xsl:if>
+      <td class="label"><xsl:call-template name="label" /></td><td><xsl:apply-templates select="." mode="input" /></td>
+    </tr>
   </xsl:template>
 
   <!-- one value: a posted field when it may be edited, else its text -->
