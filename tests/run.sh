@@ -18,4 +18,6 @@ for i in $(seq 120); do
   kill -0 $SITE_PID 2>/dev/null || { cat out/test-site.log; exit 1; }
   sleep 1
 done
-node --test --test-concurrency=1 tests/*.test.js
+status=0
+node --test --test-concurrency=1 tests/*.test.js || status=$?
+exit $status
