@@ -7,7 +7,7 @@ export SITE_URL=http://127.0.0.1:$PORT
 dotnet build 004_GWABrowser/GWABrowser.csproj -nologo -v q
 dotnet build 005_GWAUninstall/GWAUninstall.csproj -nologo -v q
 (cd tests && npm ci --no-audit --no-fund --loglevel=error)
-rm -rf out/site/work
+rm -rf out/site/work && mkdir -p out
 ./start.sh > out/test-site.log 2>&1 &
 SITE_PID=$!
 Xvfb "$DISPLAY" -screen 0 1280x1024x24 > /dev/null 2>&1 &
