@@ -12,7 +12,7 @@ rm -rf out/site/work && mkdir -p out
 SITE_PID=$!
 Xvfb "$DISPLAY" -screen 0 1280x1024x24 > /dev/null 2>&1 &
 XVFB_PID=$!
-trap 'kill $SITE_PID $XVFB_PID 2>/dev/null; wait $SITE_PID 2>/dev/null' EXIT
+trap 'kill $SITE_PID $XVFB_PID 2>/dev/null; wait $SITE_PID 2>/dev/null || true' EXIT
 for i in $(seq 120); do
   curl -sf -o /dev/null "$SITE_URL/SessionEnd.aspx" && break
   kill -0 $SITE_PID 2>/dev/null || { cat out/test-site.log; exit 1; }
