@@ -26,6 +26,8 @@ http {
   server {
     listen 127.0.0.1:$PORT;
     root $SITE;
+    # the pages are UTF-8; fastcgi-mono-server4 sends text/html without saying so
+    charset utf-8;
     location / {
       fastcgi_pass 127.0.0.1:$FASTCGI_PORT;
       include /etc/nginx/fastcgi_params;

@@ -8,7 +8,9 @@ const { SITE, Editor } = require('./client');
 const WORK = path.join(process.env.SITE_DIR || path.join(__dirname, '../out/site'), 'work');
 
 test('SessionEnd.aspx shows its message and the link back to the editor', async () => {
-  const html = await (await fetch(SITE + '/SessionEnd.aspx')).text();
+  const res = await fetch(SITE + '/SessionEnd.aspx');
+  assert.strictEqual(res.headers.get('content-type'), 'text/html; charset=utf-8');
+  const html = await res.text();
   assert.match(html, /Sesja wygasła, aby ponownie wypełnić wniosek proszę kliknąć link poniżej/);
   assert.match(html, /<a id="HyperLink1" href="Generator.aspx">Generator Wniosków<\/a>/);
   assert.match(html, /<\/form>\s*<\/body>\s*<\/html>\s*$/);
