@@ -46,7 +46,7 @@
         <xsl:with-param name="content">
           <h3>4. Budżet projektu</h3>
           <table class="grid"><xsl:apply-templates select="$W/BudzetProjektu/KategoriaWydatku/Kategoria" mode="row" /></table>
-          <xsl:apply-templates select="$W/BudzetProjektu/KosztNaUczestnika" mode="line" />
+          <table class="fields"><xsl:apply-templates select="$W/BudzetProjektu/KosztNaUczestnika" mode="line" /></table>
           <input type="button" value="Przelicz budżet" onclick="gwaCommand('WyliczanieBudzetu')" />
         </xsl:with-param>
       </xsl:call-template>
