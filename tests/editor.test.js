@@ -213,6 +213,17 @@ test('a valid application passes Check with a checksum, and a wrong tax number i
   assert.strictEqual(e.hidden('hfBladObjekt'), 'OK');
 });
 
+test('Check asks for a region unless the whole country is chosen, and for a partner once partners are declared', async () => {
+  const e = new Editor();
+  await e.open();
+  await e.button('btnSprawdz');
+  assert.match(e.hidden('hfErrorList'), /1\.9 Obszar realizacji – województwo/);
+  assert.doesNotMatch(e.hidden('hfErrorList'), /2\.8 Partnerzy/);
+  await e.button('btnSprawdz', { [D + 'CalyKraj']: 'T', 'Wniosek/Beneficjent/CzyPartnerzy': 'T' });
+  assert.doesNotMatch(e.hidden('hfErrorList'), /1\.9 Obszar realizacji/);
+  assert.match(e.hidden('hfErrorList'), /2\.8 Partnerzy/);
+});
+
 test('a saved application opens again, as .xml and as .zip, with its checksum accepted', async () => {
   const e = await filledApplication();
   await e.button('btnZapiszXml');
