@@ -8,6 +8,9 @@
   <xsl:param name="mode" select="'divTableTitle'" />
   <xsl:variable name="W" select="/Dokumenty/Wniosek" />
   <xsl:variable name="S" select="/Dokumenty/Slowniki/Slowniki" />
+  <!-- quotes for script arguments: a rule's path may hold apostrophes -->
+  <xsl:variable name="apos">'</xsl:variable>
+  <xsl:variable name="quot">"</xsl:variable>
 
   <xsl:template match="/">
     <div id="gwaForm">
@@ -75,7 +78,7 @@
       <xsl:if test="/Dokumenty/ListaBledow/Blad">
         <div id="gwaErrors" class="errors">
           <xsl:for-each select="/Dokumenty/ListaBledow/Blad">
-            <div><a href="#" onclick="return gwaShowError('{@inDiv}', '{@nazwaObjektu}', '{@pozycja}')"><xsl:value-of select="@opisPola" /></a>: <xsl:value-of select="@opisBledu" /></div>
+            <div><a href="#" onclick="return gwaShowError('{@inDiv}', '{translate(@nazwaObjektu, $apos, $quot)}', '{@pozycja}')"><xsl:value-of select="@opisPola" /></a>: <xsl:value-of select="@opisBledu" /></div>
           </xsl:for-each>
         </div>
       </xsl:if>
