@@ -66,6 +66,10 @@ test('fill, add a task with a cost item, set the period, Check shows the first e
     await page.screenshot({ path: require('path').join(__dirname, '../out/editor-error.png') });
 
     await page.fill(field(D + 'TytulProjektu'), 'Aktywni razem');
+    // the jump to the error is made once: the menu then shows the chosen section
+    await post(() => page.click('text=2. Beneficjent'));
+    assert.ok(await page.isVisible('#divTableBeneficjent'));
+    assert.ok(!(await page.isVisible('#divTableInformacjeOProjekcie')));
     await post(() => page.click('#gwaToolbar >> text=Sprawdź'));
     assert.match(await page.textContent('#gwaMessage'), /Wniosek jest poprawny\. Suma kontrolna: [0-9A-F]{4}-[0-9A-F]{4}-[0-9A-F]{4}-[0-9A-F]{4}/);
     assert.deepStrictEqual(errors, []);
