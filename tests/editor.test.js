@@ -136,11 +136,15 @@ test('tasks are added, extended and deleted across the detailed budget, the budg
 
   const second = tasks(doc)[1].attrs.guid;
   await e.command('Guid', SB + 'Kategoria', second, '2');
+  await e.command('WyliczanieSzczegolowegoBudzetu');
   const etap = select(stages()[1], 'Etap')[0].attrs.guid;
   await e.command('GuidHarmonogram', H + 'EtapHarmonogramu/Etap', etap, '1');
   doc = await e.savedXml();
   assert.strictEqual(select(doc, SB + 'Kategoria').filter(k => k.attrs.guid === second).length, 3);
   assert.strictEqual(select(stages()[1], 'Etap').length, 3);
+  // the task's first item keeps its N; on the new one nothing was chosen, so its Tak/Nie lists post back empty
+  const items = rows(doc, '2').filter(k => k.attrs.guid === second);
+  assert.deepStrictEqual(items.map(k => [val(k, 'CrossFinancing'), val(k, 'PomocPubliczna')]), [['N', 'N'], ['', '']]);
 
   await e.command('UsunGuid', SB + 'Kategoria', '', second);
   doc = await e.savedXml();

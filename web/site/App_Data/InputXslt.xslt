@@ -168,6 +168,7 @@
       </xsl:when>
       <xsl:when test="$n='CalyKraj' or $n='CzyPartnerzy' or $n='PolskiNip' or $n='ProjektZKomponentemPonadnarodowym' or $n='ZaliczycDoPomocyPublicznej' or $n='LiczycProcentyKP' or $n='CrossFinancing' or $n='PomocPubliczna'">
         <select name="{$p}" id="{$id}" onchange="gwaFlagChanged(this)">
+          <xsl:if test="string(@val) = ''"><option value="" /></xsl:if>
           <xsl:call-template name="options">
             <xsl:with-param name="list" select="$S/TakNie/Opcja" />
             <xsl:with-param name="current" select="@val" />
