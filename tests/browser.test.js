@@ -2,7 +2,7 @@
 const test = require('node:test');
 const assert = require('node:assert');
 const { chromium } = require('playwright-core');
-const { SITE } = require('./client');
+const { SITE, parseXml, select } = require('./client');
 
 const field = name => `[name="${name}"]`;
 const D = 'Wniosek/DaneProjektu/';
@@ -72,6 +72,17 @@ test('fill, add a task with a cost item, set the period, Check shows the first e
     assert.ok(!(await page.isVisible('#divTableInformacjeOProjekcie')));
     await post(() => page.click('#gwaToolbar >> text=Sprawdź'));
     assert.match(await page.textContent('#gwaMessage'), /Wniosek jest poprawny\. Suma kontrolna: [0-9A-F]{4}-[0-9A-F]{4}-[0-9A-F]{4}-[0-9A-F]{4}/);
+
+    // an end date typed just before "Zapisz XML" rebuilds the years in the same post
+    await post(() => page.click('text=1. Informacje o projekcie'));
+    const posts = [];
+    page.on('request', r => { if (r.method() === 'POST') posts.push(r.postData()); });
+    await page.fill(field(D + 'OkresRealizacjiProjektu/DataDo'), '30.06.2016');
+    const [download] = await Promise.all([page.waitForEvent('download'), page.click('#gwaToolbar >> text=Zapisz XML')]);
+    assert.match(posts[posts.length - 1], /txtAddMod=DateZapiszXml/);
+    const doc = parseXml(require('fs').readFileSync(await download.path(), 'utf8'));
+    const years = select(select(doc, 'Wniosek/SzczegolowyBudzetProjektu/Kategoria')[2], 'Rok');
+    assert.deepStrictEqual(years.map(r => r.attrs.val), ['2014', '2015', '2016']);
     assert.deepStrictEqual(errors, []);
   } finally {
     await browser.close();

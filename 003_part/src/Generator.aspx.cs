@@ -621,6 +621,7 @@ public partial class Generator : Page
                     wyliczanieLat(xmlDoc);
                     wyliczanieLat2(xmlDoc);
                     wyliczanieLat3(xmlDoc);
+                    SetSessionXml(xmlDoc);
                     Action(true, true);
                     hfBladObjekt.Value = "";
                     hfDownloadXml.Value = "0";
@@ -635,6 +636,7 @@ public partial class Generator : Page
                     wyliczanieLat(xmlDoc);
                     wyliczanieLat2(xmlDoc);
                     wyliczanieLat3(xmlDoc);
+                    SetSessionXml(xmlDoc);
                     Action(true, false);
                     hfBladObjekt.Value = "";
                     hfDownloadPdf.Value = "0";
@@ -649,6 +651,7 @@ public partial class Generator : Page
                     wyliczanieLat(xmlDoc);
                     wyliczanieLat2(xmlDoc);
                     wyliczanieLat3(xmlDoc);
+                    SetSessionXml(xmlDoc);
                     Action(true, false);
 
                     hfDownloadCsv.Value = "1";
