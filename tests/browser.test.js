@@ -7,7 +7,7 @@ const { SITE, parseXml, select } = require('./client');
 const field = name => `[name="${name}"]`;
 const D = 'Wniosek/DaneProjektu/';
 
-test('fill, add a task with a cost item, set the period, Check shows the first error focused, then the checksum', async () => {
+test('fill, add a task with a cost item, set the period, Check shows the first error focused, the menu leaves it, then the checksum; a new end date is saved with its years', async () => {
   const browser = await chromium.launch({
     executablePath: '/usr/bin/chromium',
     args: ['--no-sandbox', '--disable-gpu', '--disable-quic', '--no-first-run', '--disable-background-networking', '--disable-component-update', '--disable-sync'],
