@@ -73,13 +73,14 @@ test('fill, add a task with a cost item, set the period, Check shows the first e
     await post(() => page.click('#gwaToolbar >> text=Sprawdź'));
     assert.match(await page.textContent('#gwaMessage'), /Wniosek jest poprawny\. Suma kontrolna: [0-9A-F]{4}-[0-9A-F]{4}-[0-9A-F]{4}-[0-9A-F]{4}/);
 
-    // an end date typed just before "Zapisz XML" rebuilds the years in the same post
+    // an end date typed just before "Zapisz XML" rebuilds the years in the one post the click sends
     await post(() => page.click('text=1. Informacje o projekcie'));
     const posts = [];
     page.on('request', r => { if (r.method() === 'POST') posts.push(r.postData()); });
     await page.fill(field(D + 'OkresRealizacjiProjektu/DataDo'), '30.06.2016');
     const [download] = await Promise.all([page.waitForEvent('download'), page.click('#gwaToolbar >> text=Zapisz XML')]);
-    assert.match(posts[posts.length - 1], /txtAddMod=DateZapiszXml/);
+    assert.strictEqual(posts.length, 1);
+    assert.match(posts[0], /txtAddMod=DateZapiszXml/);
     const doc = parseXml(require('fs').readFileSync(await download.path(), 'utf8'));
     const years = select(select(doc, 'Wniosek/SzczegolowyBudzetProjektu/Kategoria')[2], 'Rok');
     assert.deepStrictEqual(years.map(r => r.attrs.val), ['2014', '2015', '2016']);
