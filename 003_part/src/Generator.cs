@@ -336,10 +336,6 @@ public partial class Generator : System.Web.UI.Page
                         else if (filtrowaneWezly2.Count == 1)
                         {
                             string tmpStr = wezel.SelectNodes(nazwaSTS1)[0].Attributes["val"].Value;
-                            double sumaWszystkichStingow = 0;
-                            if (double.TryParse(tmpStr.Replace(".", ","), out sumaWszystkichStingow))
-                            {
-                            }
                             currentString = tmpStr;
                             stringToAdd = tmpStr;
                         }
