@@ -121,7 +121,7 @@ test('repeating rows and columns are added and removed', async () => {
   assert.deepStrictEqual(select(doc, 'Wniosek/Beneficjent/Partnerzy').map(p => p.attrs.color), ['mark', 'mark']);
 });
 
-test('tasks are added, extended and deleted across the detailed budget, the budget and the schedule', async () => {
+test('tasks are added, extended and deleted across the detailed budget, the budget and the schedule, with the schedule\'s personnel rows', async () => {
   const e = await withPeriod('01.03.2014', '30.06.2015');
   await e.command('AllRows', '', '', '', { [SB + 'Kategoria/Kategoria']: ['Rekrutacja', 'Ogłoszenia'] });
   let doc = await e.savedXml();
@@ -141,10 +141,30 @@ test('tasks are added, extended and deleted across the detailed budget, the budg
   await e.command('GuidHarmonogram', H + 'EtapHarmonogramu/Etap', etap, '1');
   doc = await e.savedXml();
   assert.strictEqual(select(doc, SB + 'Kategoria').filter(k => k.attrs.guid === second).length, 3);
-  assert.strictEqual(select(stages()[1], 'Etap').length, 3);
+  assert.strictEqual(select(stages()[1], 'Etap').filter(r => r.attrs.guid === etap).length, 3);
   // the task's first item keeps its N; on the new one nothing was chosen, so its Tak/Nie lists post back empty
   const items = rows(doc, '2').filter(k => k.attrs.guid === second);
   assert.deepStrictEqual(items.map(k => [val(k, 'CrossFinancing'), val(k, 'PomocPubliczna')]), [['N', 'N'], ['', '']]);
+
+  // the task's personnel rows: a heading and one person, with the stage's guid; a person added after a longer period has its years
+  const personnel = () => select(stages()[1], 'Etap').filter(r => r.attrs.guidPersonel);
+  assert.deepStrictEqual(personnel().map(r => r.attrs.guidPersonel), [etap, etap]);
+  await e.command('Date', '', '', '', { [OKRES + 'DataDo']: '31.12.2016' });
+  await e.command('GuidHarmonogramOsoba', H + 'EtapHarmonogramu/Etap', etap, '1', { [H + 'EtapHarmonogramu/Etap/Opis']: [null, null, null, null, 'Trener'] });
+  doc = await e.savedXml();
+  const person = r => [r.attrs.guidPersonel, val(r, 'Opis'), select(r, 'Rok').map(y => y.children.length)];
+  const people = personnel().map(person);
+  const columns = person(select(stages()[1], 'Etap')[0])[2];
+  assert.strictEqual(columns.length, 4);
+  assert.deepStrictEqual(people, ['Personel', 'Trener', ''].map(o => [etap, o, columns]));
+  await e.command('NowyDokument');
+  await e.upload('wniosek.xml', (await e.download('/Download.aspx?type=x')).body);
+  doc = await e.savedXml();
+  assert.deepStrictEqual(personnel().map(person), people);
+  await e.command('UsunGuidPersonel', H + 'EtapHarmonogramu/Etap', '', etap);
+  doc = await e.savedXml();
+  assert.deepStrictEqual(select(stages()[1], 'Etap').map(r => r.attrs.guid), [etap, etap, etap]);
+  assert.doesNotMatch(e.html, new RegExp('GuidHarmonogramOsoba[^)]*' + etap));
 
   await e.command('UsunGuid', SB + 'Kategoria', '', second);
   doc = await e.savedXml();

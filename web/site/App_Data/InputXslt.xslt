@@ -290,12 +290,19 @@
               <td><xsl:apply-templates select="." mode="input" /></td>
             </xsl:for-each>
             <td>
-              <xsl:if test="position() = 1">
-                <input type="button" value="Dodaj wiersz" onclick="gwaCommand('GuidHarmonogram', 'Wniosek/HarmonogramRealizacjiProjektu/Harmonogram/EtapHarmonogramu/Etap', '{@guid}', '1')" />
-              </xsl:if>
-              <xsl:if test="position() &gt; 1">
-                <input type="button" value="Usuń wiersz" onclick="gwaCommand('Usun', 'Wniosek/HarmonogramRealizacjiProjektu/Harmonogram/EtapHarmonogramu[{$stage}]/Etap', '', '{position()}')" />
-              </xsl:if>
+              <xsl:choose>
+                <xsl:when test="position() = 1">
+                  <input type="button" value="Dodaj wiersz" onclick="gwaCommand('GuidHarmonogram', 'Wniosek/HarmonogramRealizacjiProjektu/Harmonogram/EtapHarmonogramu/Etap', '{@guid}', '1')" />
+                </xsl:when>
+                <!-- the personnel rows, below the task rows, start with their own heading row -->
+                <xsl:when test="@guidPersonel and not(preceding-sibling::Etap/@guidPersonel)">
+                  <input type="button" value="Dodaj osobę" onclick="gwaCommand('GuidHarmonogramOsoba', 'Wniosek/HarmonogramRealizacjiProjektu/Harmonogram/EtapHarmonogramu/Etap', '{@guidPersonel}', '1')" />
+                  <input type="button" value="Usuń personel" onclick="gwaCommand('UsunGuidPersonel', 'Wniosek/HarmonogramRealizacjiProjektu/Harmonogram/EtapHarmonogramu/Etap', '', '{@guidPersonel}')" />
+                </xsl:when>
+                <xsl:otherwise>
+                  <input type="button" value="Usuń wiersz" onclick="gwaCommand('Usun', 'Wniosek/HarmonogramRealizacjiProjektu/Harmonogram/EtapHarmonogramu[{$stage}]/Etap', '', '{position()}')" />
+                </xsl:otherwise>
+              </xsl:choose>
             </td>
           </tr>
         </xsl:for-each>
