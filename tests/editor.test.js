@@ -152,11 +152,12 @@ test('tasks are added, extended and deleted across the detailed budget, the budg
   await e.command('Date', '', '', '', { [OKRES + 'DataDo']: '31.12.2016' });
   await e.command('GuidHarmonogramOsoba', H + 'EtapHarmonogramu/Etap', etap, '1', { [H + 'EtapHarmonogramu/Etap/Opis']: [null, null, null, null, 'Trener'] });
   doc = await e.savedXml();
-  const person = r => [r.attrs.guidPersonel, val(r, 'Opis'), select(r, 'Rok').map(y => y.children.length)];
+  const columns = r => select(r, 'Rok').map(y => y.children.length);
+  const person = r => [r.attrs.guidPersonel, val(r, 'Opis'), columns(r)];
   const people = personnel().map(person);
-  const columns = person(select(stages()[1], 'Etap')[0])[2];
-  assert.strictEqual(columns.length, 4);
-  assert.deepStrictEqual(people, ['Personel', 'Trener', ''].map(o => [etap, o, columns]));
+  const taskColumns = columns(select(stages()[1], 'Etap')[0]);
+  assert.strictEqual(taskColumns.length, 4);
+  assert.deepStrictEqual(people, ['Personel', 'Trener', ''].map(o => [etap, o, taskColumns]));
   await e.command('NowyDokument');
   await e.upload('wniosek.xml', (await e.download('/Download.aspx?type=x')).body);
   doc = await e.savedXml();
