@@ -36,8 +36,10 @@ test('Generate PDF gives a PDF and an HTML page of the entered values', async ()
   assert.match(text, /Fundacja Rozwoju/);
   assert.match(text, /Ogłoszenia/);
   assert.match(text, /3803\.5/);
-  const html = (await e.download('/Download.aspx?type=h')).body.toString('latin1');
-  assert.match(html, /<html>[\s\S]*Aktywni razem[\s\S]*Fundacja Rozwoju[\s\S]*<\/html>/);
+  for (const page of ['/Download.aspx?type=h', '/DownloadCsv.aspx?type=h']) {
+    const html = (await e.download(page)).body.toString('utf8');
+    assert.match(html, /<html>[\s\S]*Aktywni razem[\s\S]*Fundacja Rozwoju[\s\S]*Ogłoszenia[\s\S]*<\/html>\s*$/, page);
+  }
 });
 
 test('Save XML gives the application without dictionaries and errors, which opens again', async () => {

@@ -107,16 +107,15 @@ public partial class Download: System.Web.UI.Page
                 else if (parametr == "h")
                 {
                     FileInfo file = new FileInfo(plikDoPobrania);
-                    StreamReader reader = new StreamReader(plikDoPobrania);
+                    // Action writes the page in Windows-1250.
+                    StreamReader reader = new StreamReader(plikDoPobrania, System.Text.Encoding.GetEncoding("Windows-1250"));
 
-                    // The buffer is sized by the file's length in bytes. Multi-byte UTF-8
-                    // characters decode to fewer chars than that, so the remainder of the buffer
-                    // stays as NUL characters and is still written out, because the write uses the
-                    // full length.
+                    // The buffer is sized by the file's length in bytes, and only the chars read
+                    // from it are written out.
                     int length = (Int32)file.Length;
                     char[] buffer = new char[length];
 
-                    reader.Read(buffer, 0, length);
+                    length = reader.Read(buffer, 0, length);
                     reader.Close();
                     reader.Dispose();
 

@@ -55,24 +55,20 @@ public partial class DownloadCsv : System.Web.UI.Page
                     Response.AddHeader("Content-Type", "binary/octet-stream");
                     Response.AddHeader("Content-Disposition", "attachment; filename=Wniosek.csv; size=" + wCArray.Length.ToString());
                     Response.Flush();
-                    // Writes one character fewer than the array holds. With AppendLine that
-                    // removes only the last character of the final newline, so a Windows newline
-                    // leaves a stray carriage return behind. The size in the header still gives
-                    // the full length.
-                    Response.Write(wCArray, 0, wCArray.Length - 1);
+                    Response.Write(wCArray, 0, wCArray.Length);
                     Response.Flush();
 
                 }
                 else if (wClick == "h")
                 {
                     FileInfo wFi = new FileInfo(wFile);
-                    StreamReader wFs = new StreamReader(wFile);
-                    // Sizes the buffer by the file's byte length. For multi-byte UTF-8 text fewer
-                    // characters are decoded, yet all wFlen characters are written, so the
-                    // leftover '\0' characters are sent too.
+                    // Action writes the page in Windows-1250.
+                    StreamReader wFs = new StreamReader(wFile, Encoding.GetEncoding("Windows-1250"));
+                    // Sizes the buffer by the file's byte length; only the characters read are
+                    // written.
                     int wFlen = (int)wFi.Length;
                     Char[] wCArray = new Char[wFlen];
-                    wFs.Read(wCArray, 0, wFlen);
+                    wFlen = wFs.Read(wCArray, 0, wFlen);
                     wFs.Close();
                     wFs.Dispose();
 
