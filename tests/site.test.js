@@ -3,6 +3,7 @@ const test = require('node:test');
 const assert = require('node:assert');
 const fs = require('fs');
 const path = require('path');
+const { spawn } = require('child_process');
 const { SITE, Editor } = require('./client');
 
 const WORK = path.join(process.env.SITE_DIR || path.join(__dirname, '../out/site'), 'work');
@@ -16,14 +17,18 @@ test('SessionEnd.aspx shows its message and the link back to the editor', async 
   assert.match(html, /<\/form>\s*<\/body>\s*<\/html>\s*$/);
 });
 
-test('monitor.aspx lists the counters this host can read', async () => {
+test('monitor.aspx lists the counters this host can read, rates included', async () => {
+  // a busy process, so the processor time measured over the page's sampling interval is above 0
+  const busy = spawn(process.execPath, ['-e', 'for (;;) {}']);
   const html = await (await fetch(SITE + '/monitor.aspx')).text();
+  busy.kill();
   const rows = [...html.matchAll(/<tr><td>([^<]+)<\/td><td> ([^<]*)<\/td><\/tr>/g)];
   assert.ok(rows.length > 0, 'no counter rows');
   for (const [, name, value] of rows) {
     assert.match(name, /^\.\\[^\\]+\\./);
     assert.match(value, /^-?[\d,]+ ?[KMGT]?$/);
   }
+  assert.doesNotMatch(rows.find(r => r[1] === '.\\Processor(_Total)\\% Processor Time')[2], /^0 $/);
 });
 
 test('an unhandled error is appended to the day\'s log in workDir with the session folder', async () => {

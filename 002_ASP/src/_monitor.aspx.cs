@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -14,7 +15,7 @@ public partial class _monitor : System.Web.UI.Page
     
 
     /// <summary>
-    /// Reads each listed counter once and appends a table row with a value scaled to K, M, G or T.
+    /// Reads each listed counter and appends a table row with a value scaled to K, M, G or T.
     /// A counter that fails to open or read is left out silently.
     /// </summary>
     protected void Page_Load(object sender, EventArgs e)
@@ -162,6 +163,9 @@ public partial class _monitor : System.Web.UI.Page
     @".\PhysicalDisk(_Total)\% Disk Time"
         };
 
+        // A rate or percentage counter gives a value only from two samples taken apart, so every
+        // counter is opened and sampled once here, then sampled again below after a pause.
+        Dictionary<string, PerformanceCounter> counters = new Dictionary<string, PerformanceCounter>();
         foreach (string perfCounterName in perfCounterNames)
         {
             try
@@ -179,10 +183,21 @@ public partial class _monitor : System.Web.UI.Page
                 pc.CounterName = counterFull[2];
                 pc.InstanceName = instanceName;
                 pc.MachineName = counterFull[0];
+                counters[perfCounterName] = pc;
+                pc.NextValue();
+            }
+            catch (Exception) {}
+        }
+        System.Threading.Thread.Sleep(1000);
 
-                // For rate counters, the first NextValue call has no earlier sample to compare
-                // against, so those rows can show 0.
-                array = pc.NextValue();
+        foreach (string perfCounterName in perfCounterNames)
+        {
+            try
+            {
+                using (PerformanceCounter pc = counters[perfCounterName])
+                {
+                    array = pc.NextValue();
+                }
                 arr = array;
 
                 arrInd = "";
