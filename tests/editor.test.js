@@ -194,6 +194,11 @@ test('the budgets and the participants are recalculated', async () => {
   assert.strictEqual(val(row('4.4 Wnioskowane dofinansowanie [4.1 – (4.2 + 4.3 )]'), 'Ogolem'), '5603.75');
   assert.strictEqual(val(doc, 'Wniosek/KlasyfikacjaProjektu/Ogolem'), '25');
   assert.strictEqual(val(doc, 'Wniosek/BudzetProjektu/KosztNaUczestnika'), '224.15');
+
+  // a year without costs has no cross-financing share
+  await e.command('WyliczanieSzczegolowegoBudzetu', '', '', '', { [SB + 'Kategoria/Rok/Ilosc']: ['3', '0', '2', '0'], [SB + 'Kategoria/Rok/Suma']: ['500', '0'] });
+  const share = select(await e.savedXml(), SB + 'Kategoria').find(k => val(k, 'Kategoria') === 'cross-financing jako % kosztów ogółem');
+  assert.deepStrictEqual(select(share, 'Rok/Suma').map(n => n.attrs.val), ['19.22', '0']);
 });
 
 test('whole-country and no-partners clean the places and the partners', async () => {
@@ -249,7 +254,7 @@ test('Check asks for a region unless the whole country is chosen, and for a part
   assert.match(e.hidden('hfErrorList'), /2\.8 Partnerzy/);
 });
 
-test('a saved application opens again, as .xml and as .zip, with its checksum accepted', async () => {
+test('a saved application opens again, as .xml and as .zip, with its checksum accepted, and without its budgets when their years disagree with the period', async () => {
   const e = await filledApplication();
   await e.button('btnZapiszXml');
   const xml = (await e.download('/Download.aspx?type=x')).body;
@@ -269,6 +274,13 @@ test('a saved application opens again, as .xml and as .zip, with its checksum ac
   await other.upload('wniosek.zip', zip);
   assert.match(other.html, /Suma kontrolna wczytanego dokumentu jest poprawna/);
   assert.strictEqual(other.value(D + 'TytulProjektu'), 'Aktywni razem');
+
+  // budget years that disagree with the period: the other sections open, the budgets and the schedule start anew
+  await other.command('NowyDokument');
+  await other.upload('inny.xml', xml.toString('utf8').replace('<DataDo val="30.06.2015"', '<DataDo val="30.06.2016"'));
+  assert.match(other.html, /Odczyt danych z sekcji budżetu i harmonogramu nie był możliwy/);
+  assert.strictEqual(other.value(D + 'TytulProjektu'), 'Aktywni razem');
+  assert.deepStrictEqual(years(select(await other.savedXml(), SB + 'Kategoria')[2]), ['2014', '2015', '2016']);
 });
 
 test('a newer version, a broken file and a file against the schema are refused', async () => {
@@ -284,6 +296,12 @@ test('a newer version, a broken file and a file against the schema are refused',
   assert.match(e.html, /plik jest niezgodny ze schematem/);
   await e.upload('uciety.xml', xml.slice(0, 200));
   assert.match(e.html, /Wczytanie pliku nie było możliwe/);
+  // a version without its own schema that breaks the current one: refused, and the open application stays
+  await e.section('divTableInformacjeOProjekcie', { [D + 'TytulProjektu']: 'Stary' });
+  await e.upload('stary.xml', xml.replace('<NumerWersji val="3.2"', '<NumerWersji val="3.1"').replace(/<Czysty[^>]*\/>/, ''));
+  assert.match(e.html, /plik jest niezgodny ze schematem/);
+  assert.doesNotMatch(e.html, /Dokument został wczytany/);
+  assert.strictEqual(val(await e.savedXml(), D + 'TytulProjektu'), 'Stary');
 });
 
 test('a new application replaces the current one', async () => {

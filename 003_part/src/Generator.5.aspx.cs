@@ -391,9 +391,8 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
             double cos1 = 0;
             double cos2 = 0;
 
-            // Each year's cross-financing percentage is its share of that year's overall costs;
-            // the guard checks the whole-project total, so a year with zero overall costs divides
-            // by zero.
+            // Each year's cross-financing percentage is its share of that year's overall costs; a
+            // year with no overall costs has none.
             if (double.TryParse(cutDecimalText(((XmlElement)roki7[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")), out cos1))
             {
                 crossFinRazem += cos1;
@@ -402,7 +401,7 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
                 {
                     double.TryParse(cutDecimalText(((XmlElement)roki2[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")), out cos2);
 
-                    double l = cos1 / cos2;
+                    double l = cos2 > 0 ? cos1 / cos2 : 0;
                     l *= 100;
                     l = (double)Math.Round(l, 2, MidpointRounding.AwayFromZero);
                     ((XmlElement)roki8[i].SelectSingleNode("Suma")).SetAttribute("val", addZero(l.ToString()).Replace(",", "."));

@@ -409,8 +409,7 @@ public partial class Generator : System.Web.UI.Page
             XmlElement _NewWkładOgolem = (XmlElement)_OldWkład.SelectSingleNode("Ogolem");
             XmlElement _OldWkładOgolem = (XmlElement)wkład.SelectSingleNode("Razem");
 
-            // This total is copied without the comma-to-dot replacement that the other totals get.
-            _NewWkładOgolem.SetAttribute("val", _OldWkładOgolem.GetAttribute("val"));
+            _NewWkładOgolem.SetAttribute("val", _OldWkładOgolem.GetAttribute("val").Replace(",", "."));
 
             XmlNodeList _NewWkładR = _OldWkład.SelectNodes("Rok");
             XmlNodeList _OldWkładR = wkład.SelectNodes("Rok");

@@ -519,20 +519,22 @@ public partial class Generator : System.Web.UI.Page
 
                         aXml = GetSessionXml();
                     }
-
-                    UsunSlowniki(aXml);
-                    SetSessionXml(aXml);
-
-                    if (GWAApp.Instance.schemaValidation && !((SchemaValidator)(Application["SchemaValidator"])).ValidateXml(aXml, GWAApp.Instance.versionNo))
-                    {
-                        errorLabel.Text = "Wczytanie pliku nie było możliwe, plik jest niezgodny ze schematem.";
-                        hfSumaKontrolna.Value = string.Empty;
-                        hfErrorList.Value = string.Empty;
-                        aXml = GetSessionXml();
-                        return;
-                    }
-                    RenderHTML(aXml, hfActiveDiv.Value);
                 }
+
+                UsunSlowniki(aXml);
+
+                if (GWAApp.Instance.schemaValidation && !((SchemaValidator)(Application["SchemaValidator"])).ValidateXml(aXml, GWAApp.Instance.versionNo))
+                {
+                    errorLabel.Text = "Wczytanie pliku nie było możliwe, plik jest niezgodny ze schematem.";
+                    hfSumaKontrolna.Value = string.Empty;
+                    hfErrorList.Value = string.Empty;
+                    uploadPanel.Visible = true;
+                    PanelInfo.Visible = false;
+                    aXml = GetSessionXml();
+                    return;
+                }
+                SetSessionXml(aXml);
+                RenderHTML(aXml, hfActiveDiv.Value);
             }
             catch (Exception)
             {

@@ -15,6 +15,8 @@ using System.Collections.Generic;
 using System.Collections;
 public partial class Generator : System.Web.UI.Page
 {
+    // info.txt in workDir is appended to by every session that generates a PDF.
+    private static readonly object infoLock = new object();
 
     protected void ZapiszXml()
     {
@@ -80,10 +82,13 @@ public partial class Generator : System.Web.UI.Page
             System.Diagnostics.Process proc = new System.Diagnostics.Process();
             proc.StartInfo.FileName = GWAApp.Instance.htmlDocDir + "htmldoc.exe";
             proc.StartInfo.Arguments = "--webpage --charset cp-1250 --permissions print,no-annotate,no-copy,no-modify -f \"" + GWAApp.Instance.workDir + directoryName + "\\Wniosek.pdf\" \"" + GWAApp.Instance.workDir + directoryName + "\\Wniosek.html\"";
-            StreamWriter write = new StreamWriter(GWAApp.Instance.workDir + "\\info.txt", true);
-            write.Write(proc.StartInfo.FileName + "\n");
-            write.Write(proc.StartInfo.Arguments + "\n\n");
-            write.Close();
+            lock (infoLock)
+            {
+                StreamWriter write = new StreamWriter(GWAApp.Instance.workDir + "\\info.txt", true);
+                write.Write(proc.StartInfo.FileName + "\n");
+                write.Write(proc.StartInfo.Arguments + "\n\n");
+                write.Close();
+            }
             proc.Start();
             proc.WaitForExit();
             proc.Close();
@@ -329,7 +334,8 @@ public partial class Generator : System.Web.UI.Page
                             double sumaWezlow = 0;
                             foreach (object wartosc in arrayWartosci)
                             {
-                                sumaWezlow += System.Convert.ToDouble(wartosc);
+                                double wartoscDouble = 0;
+                                if (double.TryParse(((string)wartosc).Replace(".", ","), out wartoscDouble)) sumaWezlow += wartoscDouble;
                             }
                             stringToAdd = sumaWezlow.ToString();
                         }
@@ -374,7 +380,8 @@ public partial class Generator : System.Web.UI.Page
                             double sumaWezlow = 0;
                             foreach (object wartosc in arrayWartosci)
                             {
-                                sumaWezlow += System.Convert.ToDouble(wartosc);
+                                double wartoscDouble = 0;
+                                if (double.TryParse(((string)wartosc).Replace(".", ","), out wartoscDouble)) sumaWezlow += wartoscDouble;
                             }
                             stringToAdd = sumaWezlow.ToString();
                         }
@@ -382,7 +389,11 @@ public partial class Generator : System.Web.UI.Page
 
                         if (!string.IsNullOrEmpty(stringToAdd))
                         {
-                            sumStringowSTS2 += System.Convert.ToDouble(stringToAdd);
+                            double stringToAddDouble = 0;
+                            if (double.TryParse(stringToAdd.Replace(".", ","), out stringToAddDouble))
+                            {
+                                sumStringowSTS2 += stringToAddDouble;
+                            }
                         }
                     }
                 }
@@ -699,7 +710,7 @@ public partial class Generator : System.Web.UI.Page
                     case "wojewodztwo":
                         {
                             XmlNode TerytNode = xmlDocWniosek.DocumentElement.SelectSingleNode("//Slowniki/Slowniki/Priorytety/Priorytet[@val=//Wniosek/DaneProjektu/NumerINazwaPriorytetu/@val]");
-                            string idPriorytetu = ((XmlElement)TerytNode).GetAttribute("id_key");
+                            string idPriorytetu = TerytNode != null ? ((XmlElement)TerytNode).GetAttribute("id_key") : "";
                             if (idPriorytetu == "priorytet2")
                             {
                                 if (currentString.Trim().Length < 1)
