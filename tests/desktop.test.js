@@ -43,8 +43,8 @@ async function answer(title, ...keys) {
   throw new Error(title + ' did not close');
 }
 
-function run(exe, args) {
-  const child = spawn('mono', [exe, ...args], { env, stdio: 'ignore' });
+function run(exe, args, extra = {}) {
+  const child = spawn('mono', [exe, ...args], { env: Object.assign({}, env, extra), stdio: 'ignore' });
   return { child, exit: new Promise(resolve => child.on('exit', code => resolve(code))) };
 }
 const uninstall = (...args) => run(path.join(UNINSTALL, 'GWAUninstall.exe'), args);
@@ -73,12 +73,19 @@ test('without an argument it asks, then a temporary copy removes the companions 
   assert.deepStrictEqual(installed(), [OTHER]);
 });
 
-test('douninstall removes the main product and reports it', async () => {
+test('douninstall removes the main product and reports it, or reports the error when msiexec can\'t be started', async () => {
   install([UPGRADE, MAIN], ['{AAAAAAAA-0000-0000-0000-000000000000}', COMPANION]);
   const { exit } = uninstall('douninstall');
   await answer('Dezinstalacja', 'Return');
   assert.strictEqual(await exit, 0);
   assert.deepStrictEqual(installed(), [COMPANION]);
+
+  install([UPGRADE, MAIN]);
+  const failed = run(path.join(UNINSTALL, 'GWAUninstall.exe'), ['douninstall'], { PATH: process.env.PATH });
+  await answer('Problem', 'Return');
+  await answer('Dezinstalacja', 'Return');
+  assert.strictEqual(await failed.exit, 255);
+  assert.deepStrictEqual(installed(), [MAIN]);
 });
 
 test('douninstall and douninstallall report the error when nothing is installed', async () => {

@@ -88,10 +88,10 @@ namespace GWAUninstall
             System.Diagnostics.Process process=new System.Diagnostics.Process();
             string msiexecpath;
             msiexecpath = "msiexec.exe";
-            // The msiexec result is not checked; 0 is returned whenever msiexec was started, or
-            // when starting it failed and only a message box was shown.
+            // Returns 1 when the product is still installed afterwards, whether msiexec failed to
+            // start or failed to remove it.
             RunAndWait(msiexecpath, "/uninstall " + productId + " /qb");
-            return 0;
+            return isGwaInstalled() ? 1 : 0;
         }        
         [STAThread]
         static int Main(string[] args)
