@@ -92,20 +92,21 @@ public class global_asax : HttpApplication
             string date = DateTime.Now.ToString("yyyy-MM-dd");
             // One file per calendar day, appended to; the path is joined with a backslash, so
             // workDir must not already end in one.
-            StreamWriter sw = new StreamWriter(path + "\\logTest-" + date + ".txt", true);
-
-            // Session can be unavailable when the error happens outside a request with session
-            // state.
-            if (Context.Session != null && Session["DirName"] != null)
+            using (StreamWriter sw = new StreamWriter(path + "\\logTest-" + date + ".txt", true))
             {
-                sw.Write(Session["DirName"].ToString() + "\n" + info + "\n\n");
-            }
-            else
-            {
-                sw.Write(info + "\n\n");
-            }
+                // Session can be unavailable when the error happens outside a request with session
+                // state.
+                if (Context.Session != null && Session["DirName"] != null)
+                {
+                    sw.Write(Session["DirName"].ToString() + "\n" + info + "\n\n");
+                }
+                else
+                {
+                    sw.Write(info + "\n\n");
+                }
 
-            sw.Close();
+                sw.Close();
+            }
         }
         catch (Exception)
         {
