@@ -8,7 +8,7 @@ const path = require('path');
 const { spawn, execFileSync } = require('child_process');
 
 const ROOT = path.join(__dirname, '..');
-const UNINSTALL = path.join(ROOT, '005_GWAUninstall/bin/Debug');
+const UNINSTALL = path.join(ROOT, 'GWAUninstall/bin/Debug');
 const UPGRADE = '{4C667CE8-1034-44CE-974E-CD860E8C2298}';
 const MAIN = '{11111111-2222-3333-4444-555555555555}';
 const COMPANION = '{40247AAC-AB0D-449C-882F-90401C3351E8}';
@@ -50,7 +50,7 @@ function run(exe, args, extra = {}) {
 const uninstall = (...args) => run(path.join(UNINSTALL, 'GWAUninstall.exe'), args);
 
 test('GWABrowser opens its window on the configured editor address', async () => {
-  const exe = path.join(ROOT, '004_GWABrowser/bin/Debug/GWABrowser.exe');
+  const exe = path.join(ROOT, 'GWABrowser/bin/Debug/GWABrowser.exe');
   assert.match(fs.readFileSync(exe + '.config', 'utf8'), /key="editorUrl" value="http:\/\/127\.0\.0\.1:8080\/Generator\.aspx"/);
   const { child, exit } = run(exe, []);
   try {

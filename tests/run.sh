@@ -4,8 +4,8 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 export PORT=${TEST_PORT:-8180} DISPLAY=${TEST_DISPLAY:-:91}
 export SITE_URL=http://127.0.0.1:$PORT
-dotnet build 004_GWABrowser/GWABrowser.csproj -nologo -v q
-dotnet build 005_GWAUninstall/GWAUninstall.csproj -nologo -v q
+dotnet build GWABrowser/GWABrowser.csproj -nologo -v q
+dotnet build GWAUninstall/GWAUninstall.csproj -nologo -v q
 (cd tests && npm ci --no-audit --no-fund --loglevel=error)
 rm -rf out/site/work && mkdir -p out
 ./start.sh > out/test-site.log 2>&1 &
