@@ -21,7 +21,7 @@ public partial class Generator : System.Web.UI.Page
     /// date moved earlier with the same start trims trailing years, end date moved later with the
     /// same start appends years, and any other change rebuilds all years from the start year.
     /// </summary>
-    protected void wyliczanieLat(XmlDocument _xmlDoc)
+    protected void wyliczanieLatBudzetu(XmlDocument _xmlDoc)
     {
         XmlDocument xmlWniosek = _xmlDoc;
 
@@ -268,11 +268,11 @@ public partial class Generator : System.Web.UI.Page
 
 
     /// <summary>
-    /// Same year alignment as wyliczanieLat, applied to the detailed budget
+    /// Same year alignment as wyliczanieLatBudzetu, applied to the detailed budget
     /// (SzczegolowyBudzetProjektu/Kategoria). Here amount zeroing starts at position 4, so position
     /// 3 is cloned with its values kept, like positions 0 and 1.
     /// </summary>
-    protected void wyliczanieLat2(XmlDocument _xmlDoc)
+    protected void wyliczanieLatSzczegolowegoBudzetu(XmlDocument _xmlDoc)
     {
         XmlDocument xmlWniosek = _xmlDoc;
 
@@ -318,9 +318,9 @@ public partial class Generator : System.Web.UI.Page
 
         int t_lat = dataDo.Year - dataOd.Year + 1;
 
-        // The same pointer and "val" rules as in wyliczanieLat apply. A missing DataOd or DataDo
-        // ends the method without changes, and a missing LastDataOd or LastDataDo falls back to
-        // the current date.
+        // The same pointer and "val" rules as in wyliczanieLatBudzetu apply. A missing DataOd or
+        // DataDo ends the method without changes, and a missing LastDataOd or LastDataDo falls back
+        // to the current date.
         nodeList = wniosekRoot.SelectNodes("Wniosek/SzczegolowyBudzetProjektu/Kategoria");
 
         if (dataOd == lastDataOd && dataDo < lastDataDo)
@@ -356,7 +356,7 @@ public partial class Generator : System.Web.UI.Page
                     syList = wniosekRoot.SelectNodes("Wniosek/SzczegolowyBudzetProjektu/Kategoria");
                     foreach (XmlNode xml in syList)
                     {
-                        // Unlike wyliczanieLat, the clone's "val" is not reset to 0 here, so
+                        // Unlike wyliczanieLatBudzetu, the clone's "val" is not reset to 0 here, so
                         // positions 0, 1 and 3 copy the first year's value.
                         yrElNew = (XmlElement)xml.SelectSingleNode("Rok").Clone();
                         if(tc == 2)

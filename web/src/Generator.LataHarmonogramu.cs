@@ -20,7 +20,7 @@ public partial class Generator : System.Web.UI.Page
     /// or extends the existing years. Every other case rebuilds the years from the first two Rok of
     /// each Etap. Unparsable dates or a start after the end leave the document unchanged.
     /// </summary>
-    protected void wyliczanieLat3(XmlDocument _xmlDoc)
+    protected void wyliczanieLatHarmonogramu(XmlDocument _xmlDoc)
     {
 
         XmlDocument docXML = _xmlDoc;

@@ -445,9 +445,9 @@ public partial class Generator : System.Web.UI.Page
 
                     DodajSlowniki(aXml);
 
-                    wyliczanieLat(aXml);
-                    wyliczanieLat2(aXml);
-                    wyliczanieLat3(aXml);
+                    wyliczanieLatBudzetu(aXml);
+                    wyliczanieLatSzczegolowegoBudzetu(aXml);
+                    wyliczanieLatHarmonogramu(aXml);
 
                     hfActiveDiv.Value = "uploadPanel";
 

@@ -598,16 +598,16 @@ public partial class Generator : Page
                 }
                 else if (txtAddMod.Text == "Date") {
 
-                    wyliczanieLat(xmlDoc);
-                    wyliczanieLat2(xmlDoc);
-                    wyliczanieLat3(xmlDoc);       
+                    wyliczanieLatBudzetu(xmlDoc);
+                    wyliczanieLatSzczegolowegoBudzetu(xmlDoc);
+                    wyliczanieLatHarmonogramu(xmlDoc);       
 
                     hfBlad.Value = string.Empty;
                 }
                 else if (txtAddMod.Text == "DatePodglad") {
-                    wyliczanieLat(xmlDoc);
-                    wyliczanieLat2(xmlDoc);
-                    wyliczanieLat3(xmlDoc);
+                    wyliczanieLatBudzetu(xmlDoc);
+                    wyliczanieLatSzczegolowegoBudzetu(xmlDoc);
+                    wyliczanieLatHarmonogramu(xmlDoc);
                     hfBladObjekt.Value = "";
                     hfDownloadPdf.Value = "0";
                     hfDownloadXml.Value = "0";
@@ -618,9 +618,9 @@ public partial class Generator : Page
                 }
                 else if (txtAddMod.Text == "DateZapisz") {
 
-                    wyliczanieLat(xmlDoc);
-                    wyliczanieLat2(xmlDoc);
-                    wyliczanieLat3(xmlDoc);
+                    wyliczanieLatBudzetu(xmlDoc);
+                    wyliczanieLatSzczegolowegoBudzetu(xmlDoc);
+                    wyliczanieLatHarmonogramu(xmlDoc);
                     SetSessionXml(xmlDoc);
                     Action(true, true);
                     hfBladObjekt.Value = "";
@@ -633,9 +633,9 @@ public partial class Generator : Page
                 }
                 else if (txtAddMod.Text == "DateZapiszXml") {
 
-                    wyliczanieLat(xmlDoc);
-                    wyliczanieLat2(xmlDoc);
-                    wyliczanieLat3(xmlDoc);
+                    wyliczanieLatBudzetu(xmlDoc);
+                    wyliczanieLatSzczegolowegoBudzetu(xmlDoc);
+                    wyliczanieLatHarmonogramu(xmlDoc);
                     SetSessionXml(xmlDoc);
                     Action(true, false);
                     hfBladObjekt.Value = "";
@@ -648,9 +648,9 @@ public partial class Generator : Page
                 }
                 else if (txtAddMod.Text == "DateEksport") {
 
-                    wyliczanieLat(xmlDoc);
-                    wyliczanieLat2(xmlDoc);
-                    wyliczanieLat3(xmlDoc);
+                    wyliczanieLatBudzetu(xmlDoc);
+                    wyliczanieLatSzczegolowegoBudzetu(xmlDoc);
+                    wyliczanieLatHarmonogramu(xmlDoc);
                     SetSessionXml(xmlDoc);
                     Action(true, false);
 
@@ -697,9 +697,9 @@ public partial class Generator : Page
                 }
                 else if (txtAddMod.Text == "DateCalyKrajChanged")
                 {
-                    wyliczanieLat(xmlDoc);
-                    wyliczanieLat2(xmlDoc);
-                    wyliczanieLat3(xmlDoc);
+                    wyliczanieLatBudzetu(xmlDoc);
+                    wyliczanieLatSzczegolowegoBudzetu(xmlDoc);
+                    wyliczanieLatHarmonogramu(xmlDoc);
                     hfBladObjekt.Value = string.Empty;
                     UsunRegiony(xmlDoc);
                 }
