@@ -23,7 +23,7 @@ namespace GWAUninstall
         //MsiEnumRelatedProducts - enumerates products based on UpgradeCode. 
         //http://msdn.microsoft.com/en-us/library/aa370136.aspx
         [DllImport("msi.dll", CharSet = CharSet.Auto)]
-        private static extern Int32 MsiEnumRelatedProducts(String component, Int32 dwReserved, Int32 iProductIndex, StringBuilder buffer);
+        private static extern Int32 MsiEnumRelatedProducts(String upgradeCode, Int32 dwReserved, Int32 iProductIndex, StringBuilder buffer);
         
         public static bool isGwaInstalled()
         {
@@ -34,12 +34,12 @@ namespace GWAUninstall
         {            
             // A product code is a 38-character braced GUID, and the buffer needs one more slot for
             // the terminating null.
-            StringBuilder format = new StringBuilder(1000);  //this has to be 38+1 or larger            
+            StringBuilder buffer = new StringBuilder(1000);  //this has to be 38+1 or larger            
             // Only index 0 is read, so when several related products share the upgrade code, only
             // the first one enumerated is removed. The return status is ignored; when nothing is
             // found the buffer stays empty, which callers read as not installed.
-            MsiEnumRelatedProducts(UpgradeCode, 0, 0, format); //UpgradeCode and 0 are always the first productindex
-            return format.ToString();
+            MsiEnumRelatedProducts(UpgradeCode, 0, 0, buffer); //UpgradeCode and 0 are always the first productindex
+            return buffer.ToString();
         }
         /// <summary>
         /// Blocks until the child exits. A failure to start is only shown to the user and is not
@@ -66,13 +66,9 @@ namespace GWAUninstall
             // Returns 1 when the main product is missing, so companions are left alone and the
             // caller shows the error message.
             if (!isGwaInstalled()) return 1;
-            string UninstallCode = GetProductCode();
-            string msiexecpath;
-            msiexecpath = "msiexec.exe";
-            string productId;                                
-            foreach(string strs in uninstallProductCodes)
+            string msiexecpath = "msiexec.exe";
+            foreach(string productId in uninstallProductCodes)
             {
-                productId = strs;
                 // Companion products are removed one at a time, each waiting for msiexec to exit,
                 // and the main product is removed last. An exit code is never read, so a failed or
                 // absent companion does not stop the loop.
@@ -83,11 +79,8 @@ namespace GWAUninstall
         public static int DoUnistallGWA()
         {
             if (!isGwaInstalled()) return 1;
-            string productId;                        
-            productId = GetProductCode();            
-            System.Diagnostics.Process process=new System.Diagnostics.Process();
-            string msiexecpath;
-            msiexecpath = "msiexec.exe";
+            string productId = GetProductCode();
+            string msiexecpath = "msiexec.exe";
             // Returns 1 when the product is still installed afterwards, whether msiexec failed to
             // start or failed to remove it.
             RunAndWait(msiexecpath, "/uninstall " + productId + " /qb");
@@ -150,12 +143,10 @@ namespace GWAUninstall
                                         "Dezinstalacja", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Information,
                                         MessageBoxDefaultButton.Button1) == DialogResult.Yes)
                     {
-                        System.Reflection.Assembly ass;
-                        ass=System.Reflection.Assembly.GetEntryAssembly();
                         // The running executable cannot delete itself, so a temp copy runs the
                         // removal and this process exits at once; the temp copy is left behind
                         // after it finishes.
-                        string path = ass.Location, filepath = System.IO.Path.GetTempFileName() + ".exe";
+                        string path = System.Reflection.Assembly.GetEntryAssembly().Location, filepath = System.IO.Path.GetTempFileName() + ".exe";
                         File.Copy(path, filepath);
                         System.Diagnostics.Process.Start(filepath, "douninstallall");
                         return 0;
