@@ -196,54 +196,52 @@ public partial class _monitor : System.Web.UI.Page
             {
                 using (PerformanceCounter pc = counters[perfCounterName])
                 {
-                    array = pc.NextValue();
+                    value = pc.NextValue();
                 }
-                arr = array;
+                rawValue = value;
 
-                arrInd = "";
+                suffix = "";
 
                 // The checks run from largest to smallest on purpose. A value already divided can
                 // pass a later threshold and be divided again, and only the last suffix is kept.
                 // For example, 5e15 becomes 5000 after the T step, then 5 with the suffix "K".
-                if (array > 1000000000000) 
+                if (value > 1000000000000) 
                 { 
-                    array = array / 1000000000000; 
-                    arrInd = "T";
+                    value = value / 1000000000000; 
+                    suffix = "T";
                 }
 
-                if (array > 1000000000) 
+                if (value > 1000000000) 
                 { 
-                    array = array / 1000000000; 
-                    arrInd = "G";
+                    value = value / 1000000000; 
+                    suffix = "G";
                 }
 
-                if (array > 1000000) 
+                if (value > 1000000) 
                 { 
-                    array = array / 1000000; 
-                    arrInd = "M";
+                    value = value / 1000000; 
+                    suffix = "M";
                 }
                 
-                if (array > 1000) 
+                if (value > 1000) 
                 { 
-                    array = array / 1000; 
-                    arrInd = "K";
+                    value = value / 1000; 
+                    suffix = "K";
                 }
                 
-                // The rounding test uses the raw value in arr, not the scaled one. A raw 5e6 shows
-                // as "5 M" with no rounding, while a raw 12.345 shows as 12.3.
-                if (arr > 10) 
+                // The rounding test uses rawValue, not the scaled one. A raw 5e6 shows as "5 M" with
+                // no rounding, while a raw 12.345 shows as 12.3.
+                if (rawValue > 10) 
                 { 
-                    array = Math.Round(array, 1); 
+                    value = Math.Round(value, 1); 
                 }
 
-                if (array > 100) 
+                if (value > 100) 
                 { 
-                    array = Math.Round(array, 0); 
+                    value = Math.Round(value, 0); 
                 }
 
-                arrS = array.ToString();
-
-                output += String.Format("<tr><td>{0}</td><td> {1} {2}</td></tr>", perfCounterName, arrS, arrInd);
+                output += String.Format("<tr><td>{0}</td><td> {1} {2}</td></tr>", perfCounterName, value.ToString(), suffix);
             }
             catch (Exception) {}
         }
@@ -254,8 +252,7 @@ public partial class _monitor : System.Web.UI.Page
     /// These are fields rather than locals and are reused by every loop pass. Each pass overwrites
     /// them before reading.
     /// </summary>
-    double array;
-    double arr;
-    String arrInd;
-    String arrS;
+    double value;
+    double rawValue;
+    String suffix;
 }
