@@ -84,7 +84,7 @@ public partial class Download: System.Web.UI.Page
                     Response.Clear();
                     Response.AddHeader("Content-Type", "binary/octet-stream");
                     Response.AddHeader("Content-Length", buffer.Length.ToString());
-                    Response.AddHeader("Content-Disposition", "attachment; filename=" + file.Name.ToString() + "; size=" + buffer.Length.ToString());
+                    Response.AddHeader("Content-Disposition", "attachment; filename=" + file.Name + "; size=" + buffer.Length.ToString());
                     Response.Flush();
                     Response.BinaryWrite(buffer);
                     Response.Flush();
@@ -163,7 +163,7 @@ public partial class Download: System.Web.UI.Page
             if (n > 1)
             {
                 // A Kategoria that has no csvType attribute throws a null reference here.
-                if (k.Attributes["csvType"].Value.ToString() == "1")
+                if (k.Attributes["csvType"].Value == "1")
                 {                    
                     line += ((XmlElement)k.SelectSingleNode("Kategoria")).GetAttribute("val");
                     line += ";";
@@ -189,7 +189,7 @@ public partial class Download: System.Web.UI.Page
                     line += ((XmlElement)k.SelectSingleNode("Razem")).GetAttribute("val");
                     line += ";";
                 }
-                else if (k.Attributes["csvType"].Value.ToString() == "2")
+                else if (k.Attributes["csvType"].Value == "2")
                 {
                     line += ((XmlElement)k.SelectSingleNode("Kategoria")).GetAttribute("val");
                     line += ";";
@@ -214,7 +214,7 @@ public partial class Download: System.Web.UI.Page
                     line += ((XmlElement)k.SelectSingleNode("Razem")).GetAttribute("val");
                     line += ";";
                 }
-                else if (k.Attributes["csvType"].Value.ToString() == "3")
+                else if (k.Attributes["csvType"].Value == "3")
                 {
                     line += ((XmlElement)k.SelectSingleNode("Kategoria")).GetAttribute("val");
                     line += ";";
@@ -239,7 +239,7 @@ public partial class Download: System.Web.UI.Page
                     line += ((XmlElement)k.SelectSingleNode("Razem")).GetAttribute("val");
                     line += ";";
                 }
-                else if (k.Attributes["csvType"].Value.ToString() == "4")
+                else if (k.Attributes["csvType"].Value == "4")
                 {
                     // The four leading columns stay empty, and the trailing separator replaces the
                     // Razem column.
@@ -258,7 +258,7 @@ public partial class Download: System.Web.UI.Page
 
                     line += ";";
                 }
-                else if (k.Attributes["csvType"].Value.ToString() == "5")
+                else if (k.Attributes["csvType"].Value == "5")
                 {
                     line += ((XmlElement)k.SelectSingleNode("Kategoria")).GetAttribute("val");
                     line += ";;;;";

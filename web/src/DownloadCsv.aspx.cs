@@ -38,7 +38,7 @@ public partial class DownloadCsv : System.Web.UI.Page
                     Response.Clear();
                     Response.AddHeader("Content-Type", "binary/octet-stream");
                     // The file name and size go into the header as they are, without quotes.
-                    Response.AddHeader("Content-Disposition", "attachment; filename=" + wFi.Name.ToString() + "; size=" + wFi.Length.ToString());
+                    Response.AddHeader("Content-Disposition", "attachment; filename=" + wFi.Name + "; size=" + wFi.Length.ToString());
                     Response.Flush();
                     Response.BinaryWrite(wByteArray);
                     Response.Flush();

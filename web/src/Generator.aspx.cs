@@ -233,7 +233,7 @@ public partial class Generator : Page
                         for (int i = num - 1; i > -1; i--)
                         {
                             XmlNode deleteNode = selectNodes[i];
-                            if (deleteNode != null && deleteNode != null)
+                            if (deleteNode != null)
                             {
                                 parent.RemoveChild(deleteNode);
                             }
@@ -581,7 +581,6 @@ public partial class Generator : Page
                 else if (txtAddMod.Text == "NowyDokument") {
                     
                     hfNazwaPliku.Value = string.Empty;
-                    xmlDoc = new XmlDocument();
                     xmlDoc = (XmlDocument)((XmlDocument)Application["InputXml"]).Clone();
                     hfIsNew.Value = "New";
                     SetSessionXml(xmlDoc);

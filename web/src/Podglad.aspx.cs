@@ -33,7 +33,6 @@ public partial class Podglad : System.Web.UI.Page
 
             XsltArgumentList xslArg = new XsltArgumentList();
             xslArg.Clear();
-            string projektDir = Request.ApplicationPath.TrimEnd('/', '\\');
             xslArg.AddParam("picturePath", "", ".");
 
             Xml1.TransformArgumentList = xslArg;
