@@ -75,7 +75,7 @@ public partial class Generator : System.Web.UI.Page
             StreamWriter htmlOut = new StreamWriter(htmlPath, false, System.Text.Encoding.GetEncoding("Windows-1250"));
             XsltArgumentList attrList = new XsltArgumentList();
             attrList.Clear();
-            attrList.AddParam("picturePath", "", (object)GWAApp.Instance.appDir);
+            attrList.AddParam("picturePath", "", GWAApp.Instance.appDir);
             myXslTrans.Transform(dtXML, attrList, htmlOut, (XmlResolver)null);
             htmlOut.Close(); htmlOut.Dispose();
 
@@ -116,7 +116,6 @@ public partial class Generator : System.Web.UI.Page
 
         System.Collections.Specialized.NameValueCollection pageParams = new System.Collections.Specialized.NameValueCollection();
         string[] splParams = requestString.Split('&');
-        List<string[]> _arrayLastId = new List<string[]>(splParams.Length);
         if (requestString.Trim() != "")
         {
             string tmp_RootName = "";
@@ -132,7 +131,6 @@ public partial class Generator : System.Web.UI.Page
                     {
                         tmp[0] = tmp_RootName + tmp[0].Substring(1);
                     }
-                    _arrayLastId.Add(tmp);
                     pageParams.Add(tmp[0], tmp[1]);
                 }
             }
@@ -160,8 +158,6 @@ public partial class Generator : System.Web.UI.Page
                             tmpValueString = tmpValueString.Replace(" ", "");
                             tmpValueString = tmpValueString.Replace(",", ".");
                         }
-                        string tmpValueStringTrim = tmpValueString.Trim();
-                        string before = ((XmlElement)nodes[nodePos]).GetAttribute("val");
                         ((XmlElement)nodes[nodePos]).SetAttribute("val", tmpValueString.Trim());
                         if (xpathParts.Length > 1) {
                             ((XmlElement)nodes[nodePos]).SetAttribute("rowNumber", xpathParts[1]);
@@ -279,16 +275,16 @@ public partial class Generator : System.Web.UI.Page
 
         foreach (XmlNode node in nodes)
         {
-            string part1 = node.Attributes["part1"].Value.ToString();
-            string part2 = node.Attributes["part2"].Value.ToString();
-            string parent = node.Attributes["parent"].Value.ToString();
-            string val1 = node.Attributes["val"].Value.ToString();
-            string id = node.Attributes["id"].Value.ToString();
-            string alertBledu = node.Attributes["alertBledu"].Value.ToString();
-            string alertPoprawnosci = node.Attributes["alertPoprawnosci"].Value.ToString();
-            string inDiv = node.Attributes["inDiv"].Value.ToString();
-            string opisPola = node.Attributes["opisPola"].Value.ToString();
-            string field = node.Attributes["field"].Value.ToString();
+            string part1 = node.Attributes["part1"].Value;
+            string part2 = node.Attributes["part2"].Value;
+            string parent = node.Attributes["parent"].Value;
+            string val1 = node.Attributes["val"].Value;
+            string id = node.Attributes["id"].Value;
+            string alertBledu = node.Attributes["alertBledu"].Value;
+            string alertPoprawnosci = node.Attributes["alertPoprawnosci"].Value;
+            string inDiv = node.Attributes["inDiv"].Value;
+            string opisPola = node.Attributes["opisPola"].Value;
+            string field = node.Attributes["field"].Value;
             string[] listaNazwSTS1 = part1.Split(';');
             string[] listaNazwSTS2 = part2.Split(';');
 
@@ -709,8 +705,8 @@ public partial class Generator : System.Web.UI.Page
                         }
                     case "wojewodztwo":
                         {
-                            XmlNode TerytNode = xmlDocWniosek.DocumentElement.SelectSingleNode("//Slowniki/Slowniki/Priorytety/Priorytet[@val=//Wniosek/DaneProjektu/NumerINazwaPriorytetu/@val]");
-                            string idPriorytetu = TerytNode != null ? ((XmlElement)TerytNode).GetAttribute("id_key") : "";
+                            XmlNode priorytetNode = xmlDocWniosek.DocumentElement.SelectSingleNode("//Slowniki/Slowniki/Priorytety/Priorytet[@val=//Wniosek/DaneProjektu/NumerINazwaPriorytetu/@val]");
+                            string idPriorytetu = priorytetNode != null ? ((XmlElement)priorytetNode).GetAttribute("id_key") : "";
                             if (idPriorytetu == "priorytet2")
                             {
                                 if (currentString.Trim().Length < 1)
@@ -730,11 +726,11 @@ public partial class Generator : System.Web.UI.Page
                         }
                     case "miejsce":
                         {
-                            //Элемент раздела <Wniosek><DaneProjektu> - <CalyKraj>
+                            //element sekcji <Wniosek><DaneProjektu> - <CalyKraj>
                             
-                            System.Xml.XmlNode toVisit5 = xmlDocWniosek.DocumentElement.SelectSingleNode("//Wniosek/DaneProjektu/CalyKraj");
-                            string Teryt = ((XmlElement)toVisit5).GetAttribute("val");
-                            if (Teryt == "N")
+                            System.Xml.XmlNode CalyKraj = xmlDocWniosek.DocumentElement.SelectSingleNode("//Wniosek/DaneProjektu/CalyKraj");
+                            string flagCalyKraj = ((XmlElement)CalyKraj).GetAttribute("val");
+                            if (flagCalyKraj == "N")
                             {
                                 if (currentString.Trim().Length < 1)
                                 {
@@ -753,7 +749,7 @@ public partial class Generator : System.Web.UI.Page
                         }
                     case "partnerzyCount":
                         {
-                            //Элемент раздела <Wniosek>-<Beneficjent> - CzyPartnerzy
+                            //element sekcji <Wniosek>-<Beneficjent> - CzyPartnerzy
                             System.Xml.XmlNode Partnerzy = xmlDocWniosek.DocumentElement.SelectSingleNode("//Wniosek/Beneficjent/CzyPartnerzy");
                             string flagPartnerzy = ((XmlElement)Partnerzy).GetAttribute("val");
                             if (flagPartnerzy == "T")
