@@ -16,9 +16,8 @@ public partial class Generator : System.Web.UI.Page
         Sprawdz();
     }
 
-    private void ClearList(XmlDocument _xmlDocWniosek)
+    private void ClearList(XmlDocument _xmlDoc)
     {
-        XmlDocument _xmlDoc = _xmlDocWniosek;
         // SelectNodes is relative to the document element, so only ListaBledow nodes directly
         // under it are removed.
         if (_xmlDoc.DocumentElement.SelectNodes("ListaBledow").Count > 0)
@@ -74,8 +73,7 @@ public partial class Generator : System.Web.UI.Page
 
         XmlElement _budzetProjektu_KategoriaWydatku = ((XmlElement)_xmlDoc.DocumentElement.SelectSingleNode("Wniosek/BudzetProjektu/KategoriaWydatku"));
         // These lookups match the exact category text, including Polish letters and the dash in
-        // 4.4, and a mismatch yields null and a failure on first use. Note that the 4.4 node is
-        // held in a variable named 4_3.
+        // 4.4, and a mismatch yields null and a failure on first use.
         XmlElement _budzetProjektu_4_1_KosztyOgolem = ((XmlElement)_budzetProjektu_KategoriaWydatku.SelectSingleNode("Kategoria[Kategoria/@val='4.1 Koszty ogółem (4.1.1 + 4.1.2)']"));
         XmlElement _budzetProjektu_4_1_1_KosztyBezposrednie = ((XmlElement)_budzetProjektu_KategoriaWydatku.SelectSingleNode("Kategoria[Kategoria/@val='4.1.1 Koszty bezpośrednie']"));
         XmlElement _budzetProjektu_4_1_2_KosztyPosrednie = ((XmlElement)_budzetProjektu_KategoriaWydatku.SelectSingleNode("Kategoria[Kategoria/@val='4.1.2 Koszty pośrednie']"));
@@ -83,7 +81,7 @@ public partial class Generator : System.Web.UI.Page
         XmlElement _budzetProjektu_4_1_3_CrossFinancingWKosztach = ((XmlElement)_budzetProjektu_KategoriaWydatku.SelectSingleNode("Kategoria[Kategoria/@val='4.1.3 Cross-financing w kosztach ogółem']"));
         XmlElement _budzetProjektu_Analiza_JakoProcent = ((XmlElement)_budzetProjektu_KategoriaWydatku.SelectSingleNode("Kategoria[Kategoria/@val='jako % wartości projektu ogółem (4.1.3/4.1)']"));
         XmlElement _budzetProjektu_4_2_PrzychodProjektu = ((XmlElement)_budzetProjektu_KategoriaWydatku.SelectSingleNode("Kategoria[Kategoria/@val='4.2 Przychód projektu']"));
-        XmlElement _budzetProjektu_4_3_WnioskowaneDofinansowanie = ((XmlElement)_budzetProjektu_KategoriaWydatku.SelectSingleNode("Kategoria[Kategoria/@val='4.4 Wnioskowane dofinansowanie [4.1 – (4.2 + 4.3 )]']"));
+        XmlElement _budzetProjektu_4_4_WnioskowaneDofinansowanie = ((XmlElement)_budzetProjektu_KategoriaWydatku.SelectSingleNode("Kategoria[Kategoria/@val='4.4 Wnioskowane dofinansowanie [4.1 – (4.2 + 4.3 )]']"));
         XmlElement _budzetProjektu_4_3_WkladWlasny = ((XmlElement)_budzetProjektu_KategoriaWydatku.SelectSingleNode("Kategoria[Kategoria/@val='4.3 Wkład własny']"));
         XmlElement _budzetProjektu_4_3_1_WTymWkladNiepieniezny = ((XmlElement)_budzetProjektu_KategoriaWydatku.SelectSingleNode("Kategoria[Kategoria/@val='4.3.1 w tym wkład niepieniężny']"));
         XmlElement _budzetProjektu_4_3_2_WTymWkladPrywatny = ((XmlElement)_budzetProjektu_KategoriaWydatku.SelectSingleNode("Kategoria[Kategoria/@val='4.3.2 w tym wkład prywatny']"));
@@ -189,12 +187,12 @@ public partial class Generator : System.Web.UI.Page
 
             // 4.4 WNIOSKOWANE DOFINANSOWANIE
 
-            ((XmlElement)_budzetProjektu_4_3_WnioskowaneDofinansowanie.SelectNodes("Rok")[nodeIndex]).SetAttribute("val", _sumaRoku.ToString().Replace(",", "."));
+            ((XmlElement)_budzetProjektu_4_4_WnioskowaneDofinansowanie.SelectNodes("Rok")[nodeIndex]).SetAttribute("val", _sumaRoku.ToString().Replace(",", "."));
         }
 
         // suma wnioskowanego dofinansowania
         double _sumaWnioskowanejWartosciProjektu4_4 = 0;
-        foreach (XmlNode _xmlUnit in _budzetProjektu_4_3_WnioskowaneDofinansowanie.SelectNodes("Rok"))
+        foreach (XmlNode _xmlUnit in _budzetProjektu_4_4_WnioskowaneDofinansowanie.SelectNodes("Rok"))
         {
             double _kwota = 0;
             // These values were just written by the loop above, so they are summed without
@@ -204,7 +202,7 @@ public partial class Generator : System.Web.UI.Page
                 _sumaWnioskowanejWartosciProjektu4_4 += _kwota;
             }
         }
-        ((XmlElement)_budzetProjektu_4_3_WnioskowaneDofinansowanie.SelectSingleNode("Ogolem")).SetAttribute("val", _sumaWnioskowanejWartosciProjektu4_4.ToString().Replace(",", "."));
+        ((XmlElement)_budzetProjektu_4_4_WnioskowaneDofinansowanie.SelectSingleNode("Ogolem")).SetAttribute("val", _sumaWnioskowanejWartosciProjektu4_4.ToString().Replace(",", "."));
 
         // position()>1 leaves out the first matching Kategoria among its siblings, so the first
         // category that could match is never totalled here.
@@ -233,18 +231,18 @@ public partial class Generator : System.Web.UI.Page
         if (!Double.TryParse(((XmlElement)_xmlDoc.DocumentElement.SelectSingleNode("//Wniosek/KlasyfikacjaProjektu/Ogolem")).GetAttribute("val").Replace(".", ","), out liczbaUczestnikow))
             liczbaUczestnikow = 0;
 
-        double kosztyPersonelu;
-        // Despite the variable name, this is the total of 4.1 Koszty ogółem, and the value is the
-        // stored Ogolem; it is not recomputed here from the yearly values.
-        if (!Double.TryParse(((XmlElement)_budzetProjektu_4_1_KosztyOgolem.SelectSingleNode("Ogolem")).GetAttribute("val").Replace(".", ","), out kosztyPersonelu))
-            kosztyPersonelu = 0;
+        double kosztyOgolem;
+        // The total of 4.1 Koszty ogółem is the stored Ogolem; it is not recomputed here from the
+        // yearly values.
+        if (!Double.TryParse(((XmlElement)_budzetProjektu_4_1_KosztyOgolem.SelectSingleNode("Ogolem")).GetAttribute("val").Replace(".", ","), out kosztyOgolem))
+            kosztyOgolem = 0;
 
-        double kosztyPersonelaNaUczestnika = 0;
+        double kosztyNaUczestnika = 0;
         // With zero or unparsable participants the cost per participant stays 0 instead of
         // dividing by zero.
         if (liczbaUczestnikow > 0)
-            kosztyPersonelaNaUczestnika = kosztyPersonelu / liczbaUczestnikow;
+            kosztyNaUczestnika = kosztyOgolem / liczbaUczestnikow;
 
-        ((XmlElement)_xmlDoc.DocumentElement.SelectSingleNode("//Wniosek/BudzetProjektu/KosztNaUczestnika")).SetAttribute("val", cutDecimalText(kosztyPersonelaNaUczestnika.ToString()).Replace(",", "."));
+        ((XmlElement)_xmlDoc.DocumentElement.SelectSingleNode("//Wniosek/BudzetProjektu/KosztNaUczestnika")).SetAttribute("val", cutDecimalText(kosztyNaUczestnika.ToString()).Replace(",", "."));
     }
 }
