@@ -241,7 +241,7 @@ public partial class Generator : System.Web.UI.Page
         // Selected only after any reset, since a reset detaches the old EtapHarmonogramu elements.
         // The first entry is used at the end to mark break attributes, so at least one
         // EtapHarmonogramu must exist.
-        XmlNodeList test = docXML.DocumentElement.SelectNodes("Wniosek/HarmonogramRealizacjiProjektu/Harmonogram/EtapHarmonogramu");
+        XmlNodeList etapyHarmonogramu = docXML.DocumentElement.SelectNodes("Wniosek/HarmonogramRealizacjiProjektu/Harmonogram/EtapHarmonogramu");
 
 
 
@@ -263,20 +263,20 @@ public partial class Generator : System.Web.UI.Page
             // change. obecnyOkres is the new end month.
             int obecnyOkres = dataRealizacjiDo.Month;
             // usunąć nadmiarowe lata na końcu
-            int iterator = 0;
-            // The second EtapHarmonogramu (iterator 1) leaves its first Etap alone; every other
-            // one processes all its Etap.
-            foreach (XmlNode nodemy in test)
+            int nrEtapuHarmonogramu = 0;
+            // The second EtapHarmonogramu (nrEtapuHarmonogramu 1) leaves its first Etap alone; every
+            // other one processes all its Etap.
+            foreach (XmlNode etapHarmonogramu in etapyHarmonogramu)
             {
-                XmlNodeList etapNodes3 = nodemy.SelectNodes("Etap");
-                if (iterator == 1)
+                XmlNodeList etapNodes3 = etapHarmonogramu.SelectNodes("Etap");
+                if (nrEtapuHarmonogramu == 1)
                 {
                     //usuwanie edycji danych w drugim etapie
-                    etapNodes3 = nodemy.SelectNodes("Etap[position()!=1]");
+                    etapNodes3 = etapHarmonogramu.SelectNodes("Etap[position()!=1]");
                 }
-                foreach (XmlNode nodemy1 in etapNodes3)
+                foreach (XmlNode etap in etapNodes3)
                 {
-                    XmlNodeList rokNodes = nodemy1.SelectNodes("Rok");
+                    XmlNodeList rokNodes = etap.SelectNodes("Rok");
                     int rokCount = rokNodes.Count;
                     if (rokCount > 0)
                     {
@@ -284,260 +284,259 @@ public partial class Generator : System.Web.UI.Page
                         // than roznica Rok, because the last remaining one is read right after.
                         for (int m = rokCount; m > rokCount - roznica; m--)
                         {
-                            nodemy1.RemoveChild(rokNodes[m - 1]);
+                            etap.RemoveChild(rokNodes[m - 1]);
                         }
                     }
-                    XmlNodeList tesope = nodemy1.SelectNodes("Rok");
-                    // xxmm is the new last year of this Etap.
-                    XmlElement xxmm = (XmlElement)tesope[tesope.Count - 1];
-                    XmlNodeList test12 = xxmm.SelectNodes("Okres");
-                    if (test12.Count > 0)
+                    XmlNodeList pozostaleLata = etap.SelectNodes("Rok");
+                    XmlElement ostatniRok = (XmlElement)pozostaleLata[pozostaleLata.Count - 1];
+                    XmlNodeList okresNodes = ostatniRok.SelectNodes("Okres");
+                    if (okresNodes.Count > 0)
                     {
                         // The number of Okres in the last year is made equal to the end quarter:
                         // months 1–3 give 1, 4–6 give 2, 7–9 give 3 and 10–12 give 4. Missing
                         // Okres are clones of the first, and extra ones are removed from the end.
                         // Counts of 0 or above 4 are left as they are.
-                        switch (test12.Count)
+                        switch (okresNodes.Count)
                         {
                             case (1):
                                 if (obecnyOkres > 0 && obecnyOkres < 4)
                                 {
                                     // The last year's Rok gets colspan 1 in every case of this
                                     // branch.
-                                    xxmm.SetAttribute("colspan", "1");
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 3 && obecnyOkres < 7)
                                 {
                                     // Clones copy the first Okres's attributes and content,
                                     // including its val. Only the second EtapHarmonogramu has its
                                     // labels rewritten afterwards.
-                                    XmlNode test1234 = test12[0].Clone();
-                                    xxmm.AppendChild(test1234);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = okresNodes[0].Clone();
+                                    ostatniRok.AppendChild(kolumna1);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 6 && obecnyOkres < 10)
                                 {
-                                    XmlNode test1234 = test12[0].Clone();
-                                    XmlNode test12345 = test12[0].Clone();
-                                    xxmm.AppendChild(test1234);
-                                    xxmm.AppendChild(test12345);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = okresNodes[0].Clone();
+                                    XmlNode kolumna2 = okresNodes[0].Clone();
+                                    ostatniRok.AppendChild(kolumna1);
+                                    ostatniRok.AppendChild(kolumna2);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 9 && obecnyOkres < 13)
                                 {
-                                    XmlNode test1234 = test12[0].Clone();
-                                    XmlNode test12345 = test12[0].Clone();
-                                    XmlNode test123456 = test12[0].Clone();
-                                    xxmm.AppendChild(test1234);
-                                    xxmm.AppendChild(test12345);
-                                    xxmm.AppendChild(test123456);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = okresNodes[0].Clone();
+                                    XmlNode kolumna2 = okresNodes[0].Clone();
+                                    XmlNode kolumna3 = okresNodes[0].Clone();
+                                    ostatniRok.AppendChild(kolumna1);
+                                    ostatniRok.AppendChild(kolumna2);
+                                    ostatniRok.AppendChild(kolumna3);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 break;
                             case (2):
 
                                 if (obecnyOkres > 0 && obecnyOkres < 4)
                                 {
-                                    XmlNode test1234 = test12[1];
-                                    xxmm.RemoveChild(test1234);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = okresNodes[1];
+                                    ostatniRok.RemoveChild(kolumna1);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 3 && obecnyOkres < 7)
                                 {
-                                    xxmm.SetAttribute("colspan", "1");
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 6 && obecnyOkres < 10)
                                 {
-                                    XmlNode test1234 = test12[0].Clone();
-                                    xxmm.AppendChild(test1234);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = okresNodes[0].Clone();
+                                    ostatniRok.AppendChild(kolumna1);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 9 && obecnyOkres < 13)
                                 {
-                                    XmlNode test1234 = test12[0].Clone();
-                                    XmlNode test12345 = test12[0].Clone();
-                                    xxmm.AppendChild(test1234);
-                                    xxmm.AppendChild(test12345);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = okresNodes[0].Clone();
+                                    XmlNode kolumna2 = okresNodes[0].Clone();
+                                    ostatniRok.AppendChild(kolumna1);
+                                    ostatniRok.AppendChild(kolumna2);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 break;
                             case (3):
 
                                 if (obecnyOkres > 0 && obecnyOkres < 4)
                                 {
-                                    XmlNode test1234 = test12[1];
-                                    XmlNode test12345 = test12[2];
-                                    xxmm.RemoveChild(test1234);
-                                    xxmm.RemoveChild(test12345);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = okresNodes[1];
+                                    XmlNode kolumna2 = okresNodes[2];
+                                    ostatniRok.RemoveChild(kolumna1);
+                                    ostatniRok.RemoveChild(kolumna2);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 3 && obecnyOkres < 7)
                                 {
-                                    XmlNode test1234 = test12[2];
-                                    xxmm.RemoveChild(test1234);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = okresNodes[2];
+                                    ostatniRok.RemoveChild(kolumna1);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 6 && obecnyOkres < 10)
                                 {
-                                    xxmm.SetAttribute("colspan", "1");
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 9 && obecnyOkres < 13)
                                 {
-                                    XmlNode test1234 = test12[0].Clone();
-                                    xxmm.AppendChild(test1234);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = okresNodes[0].Clone();
+                                    ostatniRok.AppendChild(kolumna1);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 break;
                             case (4):
 
                                 if (obecnyOkres > 0 && obecnyOkres < 4)
                                 {
-                                    XmlNode test1234 = test12[1];
-                                    XmlNode test12345 = test12[2];
-                                    XmlNode test123456 = test12[3];
-                                    xxmm.RemoveChild(test1234);
-                                    xxmm.RemoveChild(test12345);
-                                    xxmm.RemoveChild(test123456);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = okresNodes[1];
+                                    XmlNode kolumna2 = okresNodes[2];
+                                    XmlNode kolumna3 = okresNodes[3];
+                                    ostatniRok.RemoveChild(kolumna1);
+                                    ostatniRok.RemoveChild(kolumna2);
+                                    ostatniRok.RemoveChild(kolumna3);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 3 && obecnyOkres < 7)
                                 {
-                                    XmlNode test1234 = test12[2];
-                                    XmlNode test12345 = test12[3];
-                                    xxmm.RemoveChild(test1234);
-                                    xxmm.RemoveChild(test12345);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = okresNodes[2];
+                                    XmlNode kolumna2 = okresNodes[3];
+                                    ostatniRok.RemoveChild(kolumna1);
+                                    ostatniRok.RemoveChild(kolumna2);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 6 && obecnyOkres < 10)
                                 {
-                                    XmlNode test1234 = test12[3];
-                                    xxmm.RemoveChild(test1234);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = okresNodes[3];
+                                    ostatniRok.RemoveChild(kolumna1);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 9 && obecnyOkres < 13)
                                 {
-                                    xxmm.SetAttribute("colspan", "1");
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 break;
                         }
                     }
                     // Beneficjent follow the same end-quarter rule as Okres, with the same colspan
                     // on the Rok.
-                    XmlNodeList test123 = xxmm.SelectNodes("Beneficjent");
-                    if (test123.Count > 0)
+                    XmlNodeList benNodes = ostatniRok.SelectNodes("Beneficjent");
+                    if (benNodes.Count > 0)
                     {
-                        switch (test123.Count)
+                        switch (benNodes.Count)
                         {
                             case 1:
                                 if (obecnyOkres > 0 && obecnyOkres < 4)
                                 {
-                                    xxmm.SetAttribute("colspan", "1");
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 3 && obecnyOkres < 7)
                                 {
-                                    XmlNode test1234 = test123[0].Clone();
-                                    xxmm.AppendChild(test1234);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = benNodes[0].Clone();
+                                    ostatniRok.AppendChild(kolumna1);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 6 && obecnyOkres < 10)
                                 {
-                                    XmlNode test1234 = test123[0].Clone();
-                                    XmlNode test12345 = test123[0].Clone();
-                                    xxmm.AppendChild(test1234);
-                                    xxmm.AppendChild(test12345);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = benNodes[0].Clone();
+                                    XmlNode kolumna2 = benNodes[0].Clone();
+                                    ostatniRok.AppendChild(kolumna1);
+                                    ostatniRok.AppendChild(kolumna2);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 9 && obecnyOkres < 13)
                                 {
-                                    XmlNode test1234 = test123[0].Clone();
-                                    XmlNode test12345 = test123[0].Clone();
-                                    XmlNode test123456 = test123[0].Clone();
-                                    xxmm.AppendChild(test1234);
-                                    xxmm.AppendChild(test12345);
-                                    xxmm.AppendChild(test123456);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = benNodes[0].Clone();
+                                    XmlNode kolumna2 = benNodes[0].Clone();
+                                    XmlNode kolumna3 = benNodes[0].Clone();
+                                    ostatniRok.AppendChild(kolumna1);
+                                    ostatniRok.AppendChild(kolumna2);
+                                    ostatniRok.AppendChild(kolumna3);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 break;
                             case 2:
                                 if (obecnyOkres > 0 && obecnyOkres < 4)
                                 {
-                                    XmlNode test1234 = test123[1];
-                                    xxmm.RemoveChild(test1234);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = benNodes[1];
+                                    ostatniRok.RemoveChild(kolumna1);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 3 && obecnyOkres < 7)
                                 {
-                                    xxmm.SetAttribute("colspan", "1");
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 6 && obecnyOkres < 10)
                                 {
-                                    XmlNode test1234 = test123[0].Clone();
-                                    xxmm.AppendChild(test1234);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = benNodes[0].Clone();
+                                    ostatniRok.AppendChild(kolumna1);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 9 && obecnyOkres < 13)
                                 {
-                                    XmlNode test1234 = test123[0].Clone();
-                                    XmlNode test12345 = test123[0].Clone();
-                                    xxmm.AppendChild(test1234);
-                                    xxmm.AppendChild(test12345);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = benNodes[0].Clone();
+                                    XmlNode kolumna2 = benNodes[0].Clone();
+                                    ostatniRok.AppendChild(kolumna1);
+                                    ostatniRok.AppendChild(kolumna2);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 break;
                             case 3:
                                 if (obecnyOkres > 0 && obecnyOkres < 4)
                                 {
-                                    XmlNode test1234 = test123[1];
-                                    XmlNode test12345 = test123[2];
-                                    xxmm.RemoveChild(test1234);
-                                    xxmm.RemoveChild(test12345);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = benNodes[1];
+                                    XmlNode kolumna2 = benNodes[2];
+                                    ostatniRok.RemoveChild(kolumna1);
+                                    ostatniRok.RemoveChild(kolumna2);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 3 && obecnyOkres < 7)
                                 {
-                                    XmlNode test1234 = test123[2];
-                                    xxmm.RemoveChild(test1234);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = benNodes[2];
+                                    ostatniRok.RemoveChild(kolumna1);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 6 && obecnyOkres < 10)
                                 {
-                                    xxmm.SetAttribute("colspan", "1");
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 9 && obecnyOkres < 13)
                                 {
-                                    XmlNode test1234 = test123[0].Clone();
-                                    xxmm.AppendChild(test1234);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = benNodes[0].Clone();
+                                    ostatniRok.AppendChild(kolumna1);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 break;
                             case 4:
                                 if (obecnyOkres > 0 && obecnyOkres < 4)
                                 {
-                                    XmlNode test1234 = test123[1];
-                                    XmlNode test12345 = test123[2];
-                                    XmlNode test123456 = test123[3];
-                                    xxmm.RemoveChild(test1234);
-                                    xxmm.RemoveChild(test12345);
-                                    xxmm.RemoveChild(test123456);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = benNodes[1];
+                                    XmlNode kolumna2 = benNodes[2];
+                                    XmlNode kolumna3 = benNodes[3];
+                                    ostatniRok.RemoveChild(kolumna1);
+                                    ostatniRok.RemoveChild(kolumna2);
+                                    ostatniRok.RemoveChild(kolumna3);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 3 && obecnyOkres < 7)
                                 {
-                                    XmlNode test1234 = test123[2];
-                                    XmlNode test12345 = test123[3];
-                                    xxmm.RemoveChild(test1234);
-                                    xxmm.RemoveChild(test12345);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = benNodes[2];
+                                    XmlNode kolumna2 = benNodes[3];
+                                    ostatniRok.RemoveChild(kolumna1);
+                                    ostatniRok.RemoveChild(kolumna2);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 6 && obecnyOkres < 10)
                                 {
-                                    XmlNode test1234 = test123[3];
-                                    xxmm.RemoveChild(test1234);
-                                    xxmm.SetAttribute("colspan", "1");
+                                    XmlNode kolumna1 = benNodes[3];
+                                    ostatniRok.RemoveChild(kolumna1);
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 else if (obecnyOkres > 9 && obecnyOkres < 13)
                                 {
-                                    xxmm.SetAttribute("colspan", "1");
+                                    ostatniRok.SetAttribute("colspan", "1");
                                 }
                                 break;
                         }
@@ -548,51 +547,51 @@ public partial class Generator : System.Web.UI.Page
                 // become I, II, III, IV in order, and those of its fourth Etap become "-". End
                 // month 8 gives colspan 3 and labels I, II, III. At least four Etap are needed,
                 // each with as many Okres as the end quarter.
-                if (iterator == 1)
+                if (nrEtapuHarmonogramu == 1)
                 {
                     //wstawianie "I" i "--" pierwszego roku w drugim etapie
-                    XmlNodeList temp = nodemy.SelectNodes("Etap");
-                    XmlElement temp4l145 = (XmlElement)temp[1].SelectNodes("Rok")[temp[1].SelectNodes("Rok").Count - 1];
-                    XmlNodeList temp41 = temp[2].SelectNodes("Rok")[temp[2].SelectNodes("Rok").Count - 1].SelectNodes("Okres");
-                    XmlNodeList temp4114 = temp[3].SelectNodes("Rok")[temp[3].SelectNodes("Rok").Count - 1].SelectNodes("Okres");
+                    XmlNodeList etapyNaglowka = etapHarmonogramu.SelectNodes("Etap");
+                    XmlElement rokNaglowka = (XmlElement)etapyNaglowka[1].SelectNodes("Rok")[etapyNaglowka[1].SelectNodes("Rok").Count - 1];
+                    XmlNodeList kwartalyNaglowka = etapyNaglowka[2].SelectNodes("Rok")[etapyNaglowka[2].SelectNodes("Rok").Count - 1].SelectNodes("Okres");
+                    XmlNodeList miesiaceNaglowka = etapyNaglowka[3].SelectNodes("Rok")[etapyNaglowka[3].SelectNodes("Rok").Count - 1].SelectNodes("Okres");
                     if (obecnyOkres > 0 && obecnyOkres < 4)
                     {
-                        temp4l145.SetAttribute("colspan", "1");
-                        ((XmlElement)temp41[0]).SetAttribute("val", "I");
-                        ((XmlElement)temp4114[0]).SetAttribute("val", "-");
+                        rokNaglowka.SetAttribute("colspan", "1");
+                        ((XmlElement)kwartalyNaglowka[0]).SetAttribute("val", "I");
+                        ((XmlElement)miesiaceNaglowka[0]).SetAttribute("val", "-");
                     }
                     else if (obecnyOkres > 3 && obecnyOkres < 7)
                     {
-                        temp4l145.SetAttribute("colspan", "2");
-                        ((XmlElement)temp41[0]).SetAttribute("val", "I");
-                        ((XmlElement)temp4114[0]).SetAttribute("val", "-");
-                        ((XmlElement)temp41[1]).SetAttribute("val", "II");
-                        ((XmlElement)temp4114[1]).SetAttribute("val", "-");
+                        rokNaglowka.SetAttribute("colspan", "2");
+                        ((XmlElement)kwartalyNaglowka[0]).SetAttribute("val", "I");
+                        ((XmlElement)miesiaceNaglowka[0]).SetAttribute("val", "-");
+                        ((XmlElement)kwartalyNaglowka[1]).SetAttribute("val", "II");
+                        ((XmlElement)miesiaceNaglowka[1]).SetAttribute("val", "-");
                     }
                     else if (obecnyOkres > 6 && obecnyOkres < 10)
                     {
-                        temp4l145.SetAttribute("colspan", "3");
-                        ((XmlElement)temp41[0]).SetAttribute("val", "I");
-                        ((XmlElement)temp4114[0]).SetAttribute("val", "-");
-                        ((XmlElement)temp41[1]).SetAttribute("val", "II");
-                        ((XmlElement)temp4114[1]).SetAttribute("val", "-");
-                        ((XmlElement)temp41[2]).SetAttribute("val", "III");
-                        ((XmlElement)temp4114[2]).SetAttribute("val", "-");
+                        rokNaglowka.SetAttribute("colspan", "3");
+                        ((XmlElement)kwartalyNaglowka[0]).SetAttribute("val", "I");
+                        ((XmlElement)miesiaceNaglowka[0]).SetAttribute("val", "-");
+                        ((XmlElement)kwartalyNaglowka[1]).SetAttribute("val", "II");
+                        ((XmlElement)miesiaceNaglowka[1]).SetAttribute("val", "-");
+                        ((XmlElement)kwartalyNaglowka[2]).SetAttribute("val", "III");
+                        ((XmlElement)miesiaceNaglowka[2]).SetAttribute("val", "-");
                     }
                     else if (obecnyOkres > 9 && obecnyOkres < 13)
                     {
-                        temp4l145.SetAttribute("colspan", "4");
-                        ((XmlElement)temp41[0]).SetAttribute("val", "I");
-                        ((XmlElement)temp4114[0]).SetAttribute("val", "-");
-                        ((XmlElement)temp41[1]).SetAttribute("val", "II");
-                        ((XmlElement)temp4114[1]).SetAttribute("val", "-");
-                        ((XmlElement)temp41[2]).SetAttribute("val", "III");
-                        ((XmlElement)temp4114[2]).SetAttribute("val", "-");
-                        ((XmlElement)temp41[3]).SetAttribute("val", "IV");
-                        ((XmlElement)temp4114[3]).SetAttribute("val", "-");
+                        rokNaglowka.SetAttribute("colspan", "4");
+                        ((XmlElement)kwartalyNaglowka[0]).SetAttribute("val", "I");
+                        ((XmlElement)miesiaceNaglowka[0]).SetAttribute("val", "-");
+                        ((XmlElement)kwartalyNaglowka[1]).SetAttribute("val", "II");
+                        ((XmlElement)miesiaceNaglowka[1]).SetAttribute("val", "-");
+                        ((XmlElement)kwartalyNaglowka[2]).SetAttribute("val", "III");
+                        ((XmlElement)miesiaceNaglowka[2]).SetAttribute("val", "-");
+                        ((XmlElement)kwartalyNaglowka[3]).SetAttribute("val", "IV");
+                        ((XmlElement)miesiaceNaglowka[3]).SetAttribute("val", "-");
                     }
                 }
-                iterator++;
+                nrEtapuHarmonogramu++;
             }
 
             // Returning here skips the break marking at the end of the method.
@@ -617,12 +616,12 @@ public partial class Generator : System.Web.UI.Page
             {
                 // sprawdzanie ostatniego roku czy aby wszystko OK
                 XmlNodeList etapNodes = docXML.DocumentElement.SelectNodes("Wniosek/HarmonogramRealizacjiProjektu/Harmonogram/EtapHarmonogramu");
-                foreach (XmlNode nodemy in etapNodes)
+                foreach (XmlNode etapHarmonogramu in etapNodes)
                 {
-                    XmlNodeList etapNodes1 = nodemy.SelectNodes("Etap");
-                    foreach (XmlNode nodemy1 in etapNodes1)
+                    XmlNodeList etapNodes1 = etapHarmonogramu.SelectNodes("Etap");
+                    foreach (XmlNode etap in etapNodes1)
                     {
-                        XmlNodeList rokNodes = nodemy1.SelectNodes("Rok");
+                        XmlNodeList rokNodes = etap.SelectNodes("Rok");
                         XmlElement ostatniRok = (XmlElement)rokNodes[rokNodes.Count - 1];
                         XmlNodeList okresNodes = ostatniRok.SelectNodes("Okres");
                         XmlNodeList benNodes = ostatniRok.SelectNodes("Beneficjent");
@@ -679,19 +678,19 @@ public partial class Generator : System.Web.UI.Page
 
                 //wstawianie "I" i "--" pierwszego roku w drugim etapie
                 XmlElement harmEtap = (XmlElement)etapNodes[1];
-                XmlNodeList temp5 = harmEtap.SelectNodes("Etap");
-                XmlElement temp4l145 = (XmlElement)temp5[1].SelectNodes("Rok")[temp5[1].SelectNodes("Rok").Count - 1];
-                XmlNodeList temp41 = temp5[2].SelectNodes("Rok")[temp5[2].SelectNodes("Rok").Count - 1].SelectNodes("Okres");
-                XmlNodeList temp4114 = temp5[3].SelectNodes("Rok")[temp5[3].SelectNodes("Rok").Count - 1].SelectNodes("Okres");
-                temp4l145.SetAttribute("colspan", "4");
-                ((XmlElement)temp41[0]).SetAttribute("val", "I");
-                ((XmlElement)temp4114[0]).SetAttribute("val", "-");
-                ((XmlElement)temp41[1]).SetAttribute("val", "II");
-                ((XmlElement)temp4114[1]).SetAttribute("val", "-");
-                ((XmlElement)temp41[2]).SetAttribute("val", "III");
-                ((XmlElement)temp4114[2]).SetAttribute("val", "-");
-                ((XmlElement)temp41[3]).SetAttribute("val", "IV");
-                ((XmlElement)temp4114[3]).SetAttribute("val", "-");
+                XmlNodeList etapyNaglowka = harmEtap.SelectNodes("Etap");
+                XmlElement rokNaglowka = (XmlElement)etapyNaglowka[1].SelectNodes("Rok")[etapyNaglowka[1].SelectNodes("Rok").Count - 1];
+                XmlNodeList kwartalyNaglowka = etapyNaglowka[2].SelectNodes("Rok")[etapyNaglowka[2].SelectNodes("Rok").Count - 1].SelectNodes("Okres");
+                XmlNodeList miesiaceNaglowka = etapyNaglowka[3].SelectNodes("Rok")[etapyNaglowka[3].SelectNodes("Rok").Count - 1].SelectNodes("Okres");
+                rokNaglowka.SetAttribute("colspan", "4");
+                ((XmlElement)kwartalyNaglowka[0]).SetAttribute("val", "I");
+                ((XmlElement)miesiaceNaglowka[0]).SetAttribute("val", "-");
+                ((XmlElement)kwartalyNaglowka[1]).SetAttribute("val", "II");
+                ((XmlElement)miesiaceNaglowka[1]).SetAttribute("val", "-");
+                ((XmlElement)kwartalyNaglowka[2]).SetAttribute("val", "III");
+                ((XmlElement)miesiaceNaglowka[2]).SetAttribute("val", "-");
+                ((XmlElement)kwartalyNaglowka[3]).SetAttribute("val", "IV");
+                ((XmlElement)miesiaceNaglowka[3]).SetAttribute("val", "-");
 
             }
 
@@ -700,27 +699,27 @@ public partial class Generator : System.Web.UI.Page
             {
                 // dodanie nowego "roku" do XML
                 XmlNodeList etapNodes3 = docXML.DocumentElement.SelectNodes("Wniosek/HarmonogramRealizacjiProjektu/Harmonogram/EtapHarmonogramu");
-                int tets2 = 0;
-                foreach (XmlNode nodemy1 in etapNodes3)
+                int nrEtapuHarmonogramu = 0;
+                foreach (XmlNode etapHarmonogramu in etapNodes3)
                 {
-                    int iterator2 = 0;
-                    XmlNodeList etapNodes1 = nodemy1.SelectNodes("Etap");
+                    int nrPrzetwarzanegoEtapu = 0;
+                    XmlNodeList etapNodes1 = etapHarmonogramu.SelectNodes("Etap");
                     //klonuje jedynie pierwszy okres ze wszystkich etapow (na celach modyfikowalności) 
-                    int xxxxx = 0;
-                    // In the second EtapHarmonogramu xxxxx starts at 0, so its first Etap gets no
-                    // new Rok and iterator2 0 points at its second Etap. Every other
+                    int nrEtapu = 0;
+                    // In the second EtapHarmonogramu nrEtapu starts at 0, so its first Etap gets no
+                    // new Rok and nrPrzetwarzanegoEtapu 0 points at its second Etap. Every other
                     // EtapHarmonogramu extends all its Etap.
-                    if (tets2 != 1)
+                    if (nrEtapuHarmonogramu != 1)
                     {
-                        xxxxx = 1;
+                        nrEtapu = 1;
                     }
-                    foreach (XmlNode nodemy in etapNodes1)
+                    foreach (XmlNode etap in etapNodes1)
                     {
-                        if (xxxxx != 0)
+                        if (nrEtapu != 0)
                         {
                             // The new year is a clone of the first Rok, not the last, so it starts
                             // from that Rok's content.
-                            XmlElement rokNew = (XmlElement)nodemy.SelectSingleNode("Rok").Clone();
+                            XmlElement rokNew = (XmlElement)etap.SelectSingleNode("Rok").Clone();
                             foreach (XmlNode node1 in rokNew.ChildNodes)
                             {
                                 XmlElement attr = (XmlElement)node1;
@@ -733,7 +732,7 @@ public partial class Generator : System.Web.UI.Page
                                 }
                             }
                             //zmieniac atrybut "val" dla kolejnych lat
-                            if (iterator2 == 0 && tets2 == 1)
+                            if (nrPrzetwarzanegoEtapu == 0 && nrEtapuHarmonogramu == 1)
                             {
                                 // Only the second Etap of the second EtapHarmonogramu gets a year
                                 // label: a saved end in 2016 with k = 2 gives "2018".
@@ -741,20 +740,20 @@ public partial class Generator : System.Web.UI.Page
                                 rokNew.SetAttribute("val", d.ToString());
                             }
                             // An Etap marked break "1" passes that mark to every year added to it.
-                            if (((XmlElement)nodemy).GetAttribute("break") == "1")
+                            if (((XmlElement)etap).GetAttribute("break") == "1")
                             {
                                 rokNew.SetAttribute("break", "1");
                             }
-                            XmlNodeList trzebaPrzesunac = nodemy.SelectNodes("Rok");
+                            XmlNodeList trzebaPrzesunac = etap.SelectNodes("Rok");
                             XmlNode przed = trzebaPrzesunac[trzebaPrzesunac.Count - 1];
                             // Inserted straight after the current last Rok, so years stay in order
                             // and anything after the Rok elements stays after them.
-                            nodemy.InsertAfter(rokNew, przed);
-                            iterator2++;
+                            etap.InsertAfter(rokNew, przed);
+                            nrPrzetwarzanegoEtapu++;
                         }
-                        xxxxx++;
+                        nrEtapu++;
                     }
-                    tets2++;
+                    nrEtapuHarmonogramu++;
                 }
             }
 
@@ -772,7 +771,7 @@ public partial class Generator : System.Web.UI.Page
                     if (rokNodes.Count > 0)
                     {
                         XmlNodeList oiNodes = rokNodes[rokNodes.Count - 1].SelectNodes("Okres");
-                        XmlElement rok320 = (XmlElement)rokNodes[rokNodes.Count - 1];
+                        XmlElement ostatniRok = (XmlElement)rokNodes[rokNodes.Count - 1];
                         if (oiNodes.Count > 0)
                         {
                             switch (oiNodes.Count)
@@ -780,116 +779,116 @@ public partial class Generator : System.Web.UI.Page
                                 case 1:
                                     if (obecnyOkres > 0 && obecnyOkres < 4)
                                     {
-                                        rok320.SetAttribute("colspan", "1");
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 3 && obecnyOkres < 7)
                                     {
-                                        XmlNode test1234 = oiNodes[0].Clone();
-                                        rok320.AppendChild(test1234);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = oiNodes[0].Clone();
+                                        ostatniRok.AppendChild(kolumna1);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 6 && obecnyOkres < 10)
                                     {
-                                        XmlNode test1234 = oiNodes[0].Clone();
-                                        XmlNode test12345 = oiNodes[0].Clone();
-                                        rok320.AppendChild(test1234);
-                                        rok320.AppendChild(test12345);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = oiNodes[0].Clone();
+                                        XmlNode kolumna2 = oiNodes[0].Clone();
+                                        ostatniRok.AppendChild(kolumna1);
+                                        ostatniRok.AppendChild(kolumna2);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 9 && obecnyOkres < 13)
                                     {
-                                        XmlNode test1234 = oiNodes[0].Clone();
-                                        XmlNode test12345 = oiNodes[0].Clone();
-                                        XmlNode test123456 = oiNodes[0].Clone();
-                                        rok320.AppendChild(test1234);
-                                        rok320.AppendChild(test12345);
-                                        rok320.AppendChild(test123456);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = oiNodes[0].Clone();
+                                        XmlNode kolumna2 = oiNodes[0].Clone();
+                                        XmlNode kolumna3 = oiNodes[0].Clone();
+                                        ostatniRok.AppendChild(kolumna1);
+                                        ostatniRok.AppendChild(kolumna2);
+                                        ostatniRok.AppendChild(kolumna3);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     break;
                                 case 2:
 
                                     if (obecnyOkres > 0 && obecnyOkres < 4)
                                     {
-                                        XmlNode test1234 = oiNodes[1];
-                                        rok320.RemoveChild(test1234);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = oiNodes[1];
+                                        ostatniRok.RemoveChild(kolumna1);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 3 && obecnyOkres < 7)
                                     {
-                                        rok320.SetAttribute("colspan", "1");
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 6 && obecnyOkres < 10)
                                     {
-                                        XmlNode test1234 = oiNodes[0].Clone();
-                                        rok320.AppendChild(test1234);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = oiNodes[0].Clone();
+                                        ostatniRok.AppendChild(kolumna1);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 9 && obecnyOkres < 13)
                                     {
-                                        XmlNode test1234 = oiNodes[0].Clone();
-                                        XmlNode test12345 = oiNodes[0].Clone();
-                                        rok320.AppendChild(test1234);
-                                        rok320.AppendChild(test12345);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = oiNodes[0].Clone();
+                                        XmlNode kolumna2 = oiNodes[0].Clone();
+                                        ostatniRok.AppendChild(kolumna1);
+                                        ostatniRok.AppendChild(kolumna2);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     break;
                                 case 3:
 
                                     if (obecnyOkres > 0 && obecnyOkres < 4)
                                     {
-                                        XmlNode test1234 = oiNodes[1];
-                                        XmlNode test12345 = oiNodes[2];
-                                        rok320.RemoveChild(test1234);
-                                        rok320.RemoveChild(test12345);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = oiNodes[1];
+                                        XmlNode kolumna2 = oiNodes[2];
+                                        ostatniRok.RemoveChild(kolumna1);
+                                        ostatniRok.RemoveChild(kolumna2);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 3 && obecnyOkres < 7)
                                     {
-                                        XmlNode test1234 = oiNodes[2];
-                                        rok320.RemoveChild(test1234);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = oiNodes[2];
+                                        ostatniRok.RemoveChild(kolumna1);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 6 && obecnyOkres < 10)
                                     {
-                                        rok320.SetAttribute("colspan", "1");
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 9 && obecnyOkres < 13)
                                     {
-                                        XmlNode test1234 = oiNodes[0].Clone();
-                                        rok320.AppendChild(test1234);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = oiNodes[0].Clone();
+                                        ostatniRok.AppendChild(kolumna1);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     break;
                                 case 4:
 
                                     if (obecnyOkres > 0 && obecnyOkres < 4)
                                     {
-                                        XmlNode test1234 = oiNodes[1];
-                                        XmlNode test12345 = oiNodes[2];
-                                        XmlNode test123456 = oiNodes[3];
-                                        rok320.RemoveChild(test1234);
-                                        rok320.RemoveChild(test12345);
-                                        rok320.RemoveChild(test123456);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = oiNodes[1];
+                                        XmlNode kolumna2 = oiNodes[2];
+                                        XmlNode kolumna3 = oiNodes[3];
+                                        ostatniRok.RemoveChild(kolumna1);
+                                        ostatniRok.RemoveChild(kolumna2);
+                                        ostatniRok.RemoveChild(kolumna3);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 3 && obecnyOkres < 7)
                                     {
-                                        XmlNode test1234 = oiNodes[2];
-                                        XmlNode test12345 = oiNodes[3];
-                                        rok320.RemoveChild(test1234);
-                                        rok320.RemoveChild(test12345);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = oiNodes[2];
+                                        XmlNode kolumna2 = oiNodes[3];
+                                        ostatniRok.RemoveChild(kolumna1);
+                                        ostatniRok.RemoveChild(kolumna2);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 6 && obecnyOkres < 10)
                                     {
-                                        XmlNode test1234 = oiNodes[3];
-                                        rok320.RemoveChild(test1234);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = oiNodes[3];
+                                        ostatniRok.RemoveChild(kolumna1);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 9 && obecnyOkres < 13)
                                     {
-                                        rok320.SetAttribute("colspan", "1");
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     break;
                             }
@@ -903,113 +902,113 @@ public partial class Generator : System.Web.UI.Page
                                 case 1:
                                     if (obecnyOkres > 0 && obecnyOkres < 4)
                                     {
-                                        rok320.SetAttribute("colspan", "1");
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 3 && obecnyOkres < 7)
                                     {
-                                        XmlNode test1234 = benNodes[0].Clone();
-                                        rok320.AppendChild(test1234);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = benNodes[0].Clone();
+                                        ostatniRok.AppendChild(kolumna1);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 6 && obecnyOkres < 10)
                                     {
-                                        XmlNode test1234 = benNodes[0].Clone();
-                                        XmlNode test12345 = benNodes[0].Clone();
-                                        rok320.AppendChild(test1234);
-                                        rok320.AppendChild(test12345);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = benNodes[0].Clone();
+                                        XmlNode kolumna2 = benNodes[0].Clone();
+                                        ostatniRok.AppendChild(kolumna1);
+                                        ostatniRok.AppendChild(kolumna2);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 9 && obecnyOkres < 13)
                                     {
-                                        XmlNode test1234 = benNodes[0].Clone();
-                                        XmlNode test12345 = benNodes[0].Clone();
-                                        XmlNode test123456 = benNodes[0].Clone();
-                                        rok320.AppendChild(test1234);
-                                        rok320.AppendChild(test12345);
-                                        rok320.AppendChild(test123456);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = benNodes[0].Clone();
+                                        XmlNode kolumna2 = benNodes[0].Clone();
+                                        XmlNode kolumna3 = benNodes[0].Clone();
+                                        ostatniRok.AppendChild(kolumna1);
+                                        ostatniRok.AppendChild(kolumna2);
+                                        ostatniRok.AppendChild(kolumna3);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     break;
                                 case 2:
                                     if (obecnyOkres > 0 && obecnyOkres < 4)
                                     {
-                                        XmlNode test1234 = benNodes[1];
-                                        rok320.RemoveChild(test1234);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = benNodes[1];
+                                        ostatniRok.RemoveChild(kolumna1);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 3 && obecnyOkres < 7)
                                     {
-                                        rok320.SetAttribute("colspan", "1");
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 6 && obecnyOkres < 10)
                                     {
-                                        XmlNode test1234 = benNodes[0].Clone();
-                                        rok320.AppendChild(test1234);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = benNodes[0].Clone();
+                                        ostatniRok.AppendChild(kolumna1);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 9 && obecnyOkres < 13)
                                     {
-                                        XmlNode test1234 = benNodes[0].Clone();
-                                        XmlNode test12345 = benNodes[0].Clone();
-                                        rok320.AppendChild(test1234);
-                                        rok320.AppendChild(test12345);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = benNodes[0].Clone();
+                                        XmlNode kolumna2 = benNodes[0].Clone();
+                                        ostatniRok.AppendChild(kolumna1);
+                                        ostatniRok.AppendChild(kolumna2);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     break;
                                 case 3:
                                     if (obecnyOkres > 0 && obecnyOkres < 4)
                                     {
-                                        XmlNode test1234 = benNodes[1];
-                                        XmlNode test12345 = benNodes[2];
-                                        rok320.RemoveChild(test1234);
-                                        rok320.RemoveChild(test12345);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = benNodes[1];
+                                        XmlNode kolumna2 = benNodes[2];
+                                        ostatniRok.RemoveChild(kolumna1);
+                                        ostatniRok.RemoveChild(kolumna2);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 3 && obecnyOkres < 7)
                                     {
-                                        XmlNode test1234 = benNodes[2];
-                                        rok320.RemoveChild(test1234);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = benNodes[2];
+                                        ostatniRok.RemoveChild(kolumna1);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 6 && obecnyOkres < 10)
                                     {
-                                        rok320.SetAttribute("colspan", "1");
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 9 && obecnyOkres < 13)
                                     {
-                                        XmlNode test1234 = benNodes[0].Clone();
-                                        rok320.AppendChild(test1234);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = benNodes[0].Clone();
+                                        ostatniRok.AppendChild(kolumna1);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     break;
                                 case 4:
                                     if (obecnyOkres > 0 && obecnyOkres < 4)
                                     {
-                                        XmlNode test1234 = benNodes[1];
-                                        XmlNode test12345 = benNodes[2];
-                                        XmlNode test123456 = benNodes[3];
-                                        rok320.RemoveChild(test1234);
-                                        rok320.RemoveChild(test12345);
-                                        rok320.RemoveChild(test123456);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = benNodes[1];
+                                        XmlNode kolumna2 = benNodes[2];
+                                        XmlNode kolumna3 = benNodes[3];
+                                        ostatniRok.RemoveChild(kolumna1);
+                                        ostatniRok.RemoveChild(kolumna2);
+                                        ostatniRok.RemoveChild(kolumna3);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 3 && obecnyOkres < 7)
                                     {
-                                        XmlNode test1234 = benNodes[2];
-                                        XmlNode test12345 = benNodes[3];
-                                        rok320.RemoveChild(test1234);
-                                        rok320.RemoveChild(test12345);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = benNodes[2];
+                                        XmlNode kolumna2 = benNodes[3];
+                                        ostatniRok.RemoveChild(kolumna1);
+                                        ostatniRok.RemoveChild(kolumna2);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 6 && obecnyOkres < 10)
                                     {
-                                        XmlNode test1234 = benNodes[3];
-                                        rok320.RemoveChild(test1234);
-                                        rok320.SetAttribute("colspan", "1");
+                                        XmlNode kolumna1 = benNodes[3];
+                                        ostatniRok.RemoveChild(kolumna1);
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     else if (obecnyOkres > 9 && obecnyOkres < 13)
                                     {
-                                        rok320.SetAttribute("colspan", "1");
+                                        ostatniRok.SetAttribute("colspan", "1");
                                     }
                                     break;
                             }
@@ -1021,68 +1020,68 @@ public partial class Generator : System.Web.UI.Page
                 if (iter == 1)
                 {
                     //wstawianie "I" i "--" nowo dodanei w drugim etapie
-                    XmlNodeList temp5 = nd.SelectNodes("Etap");
+                    XmlNodeList etapyNaglowka = nd.SelectNodes("Etap");
 
-                    XmlElement temp4l145 = (XmlElement)temp5[1].SelectNodes("Rok")[temp5[1].SelectNodes("Rok").Count - 1];
-                    XmlNodeList temp41 = temp5[2].SelectNodes("Rok")[temp5[2].SelectNodes("Rok").Count - 1].SelectNodes("Okres");
-                    XmlNodeList temp4114 = temp5[3].SelectNodes("Rok")[temp5[3].SelectNodes("Rok").Count - 1].SelectNodes("Okres");
+                    XmlElement rokNaglowka = (XmlElement)etapyNaglowka[1].SelectNodes("Rok")[etapyNaglowka[1].SelectNodes("Rok").Count - 1];
+                    XmlNodeList kwartalyNaglowka = etapyNaglowka[2].SelectNodes("Rok")[etapyNaglowka[2].SelectNodes("Rok").Count - 1].SelectNodes("Okres");
+                    XmlNodeList miesiaceNaglowka = etapyNaglowka[3].SelectNodes("Rok")[etapyNaglowka[3].SelectNodes("Rok").Count - 1].SelectNodes("Okres");
                     if (obecnyOkres > 0 && obecnyOkres < 4)
                     {
-                        temp4l145.SetAttribute("colspan", "1");
-                        ((XmlElement)temp41[0]).SetAttribute("val", "I");
-                        ((XmlElement)temp4114[0]).SetAttribute("val", "-");
+                        rokNaglowka.SetAttribute("colspan", "1");
+                        ((XmlElement)kwartalyNaglowka[0]).SetAttribute("val", "I");
+                        ((XmlElement)miesiaceNaglowka[0]).SetAttribute("val", "-");
                     }
                     else if (obecnyOkres > 3 && obecnyOkres < 7)
                     {
-                        temp4l145.SetAttribute("colspan", "2");
-                        ((XmlElement)temp41[0]).SetAttribute("val", "I");
-                        ((XmlElement)temp4114[0]).SetAttribute("val", "-");
-                        ((XmlElement)temp41[1]).SetAttribute("val", "II");
-                        ((XmlElement)temp4114[1]).SetAttribute("val", "-");
+                        rokNaglowka.SetAttribute("colspan", "2");
+                        ((XmlElement)kwartalyNaglowka[0]).SetAttribute("val", "I");
+                        ((XmlElement)miesiaceNaglowka[0]).SetAttribute("val", "-");
+                        ((XmlElement)kwartalyNaglowka[1]).SetAttribute("val", "II");
+                        ((XmlElement)miesiaceNaglowka[1]).SetAttribute("val", "-");
                     }
                     else if (obecnyOkres > 6 && obecnyOkres < 10)
                     {
-                        temp4l145.SetAttribute("colspan", "3");
-                        ((XmlElement)temp41[0]).SetAttribute("val", "I");
-                        ((XmlElement)temp4114[0]).SetAttribute("val", "-");
-                        ((XmlElement)temp41[1]).SetAttribute("val", "II");
-                        ((XmlElement)temp4114[1]).SetAttribute("val", "-");
-                        ((XmlElement)temp41[2]).SetAttribute("val", "III");
-                        ((XmlElement)temp4114[2]).SetAttribute("val", "-");
+                        rokNaglowka.SetAttribute("colspan", "3");
+                        ((XmlElement)kwartalyNaglowka[0]).SetAttribute("val", "I");
+                        ((XmlElement)miesiaceNaglowka[0]).SetAttribute("val", "-");
+                        ((XmlElement)kwartalyNaglowka[1]).SetAttribute("val", "II");
+                        ((XmlElement)miesiaceNaglowka[1]).SetAttribute("val", "-");
+                        ((XmlElement)kwartalyNaglowka[2]).SetAttribute("val", "III");
+                        ((XmlElement)miesiaceNaglowka[2]).SetAttribute("val", "-");
                     }
                     else if (obecnyOkres > 9 && obecnyOkres < 13)
                     {
-                        temp4l145.SetAttribute("colspan", "4");
-                        ((XmlElement)temp41[0]).SetAttribute("val", "I");
-                        ((XmlElement)temp4114[0]).SetAttribute("val", "-");
-                        ((XmlElement)temp41[1]).SetAttribute("val", "II");
-                        ((XmlElement)temp4114[1]).SetAttribute("val", "-");
-                        ((XmlElement)temp41[2]).SetAttribute("val", "III");
-                        ((XmlElement)temp4114[2]).SetAttribute("val", "-");
-                        ((XmlElement)temp41[3]).SetAttribute("val", "IV");
-                        ((XmlElement)temp4114[3]).SetAttribute("val", "-");
+                        rokNaglowka.SetAttribute("colspan", "4");
+                        ((XmlElement)kwartalyNaglowka[0]).SetAttribute("val", "I");
+                        ((XmlElement)miesiaceNaglowka[0]).SetAttribute("val", "-");
+                        ((XmlElement)kwartalyNaglowka[1]).SetAttribute("val", "II");
+                        ((XmlElement)miesiaceNaglowka[1]).SetAttribute("val", "-");
+                        ((XmlElement)kwartalyNaglowka[2]).SetAttribute("val", "III");
+                        ((XmlElement)miesiaceNaglowka[2]).SetAttribute("val", "-");
+                        ((XmlElement)kwartalyNaglowka[3]).SetAttribute("val", "IV");
+                        ((XmlElement)miesiaceNaglowka[3]).SetAttribute("val", "-");
                     }
                 }
                 iter++;
             }
 
             // Every Okres and Beneficjent in the first EtapHarmonogramu gets break "1" unless it
-            // holds "3". test still points at live nodes here, since this branch replaces no
-            // EtapHarmonogramu.
-            XmlNode harmEtap1 = test[0];
-            XmlNodeList temp1 = harmEtap1.SelectNodes("Etap/Rok/Okres");
-            foreach (XmlNode tt1 in temp1)
+            // holds "3". etapyHarmonogramu still points at live nodes here, since this branch replaces
+            // no EtapHarmonogramu.
+            XmlNode harmEtap1 = etapyHarmonogramu[0];
+            XmlNodeList okresy = harmEtap1.SelectNodes("Etap/Rok/Okres");
+            foreach (XmlNode komorka in okresy)
             {
-                XmlElement brakAdd = (XmlElement)tt1;
+                XmlElement brakAdd = (XmlElement)komorka;
                 if (brakAdd.GetAttribute("break") != "3")
                 {
                     brakAdd.SetAttribute("break", "1");
                 }
             }
-            XmlNodeList temp2 = harmEtap1.SelectNodes("Etap/Rok/Beneficjent");
-            foreach (XmlNode tt1 in temp2)
+            XmlNodeList beneficjenci = harmEtap1.SelectNodes("Etap/Rok/Beneficjent");
+            foreach (XmlNode komorka in beneficjenci)
             {
-                XmlElement brakAdd = (XmlElement)tt1;
+                XmlElement brakAdd = (XmlElement)komorka;
                 if (brakAdd.GetAttribute("break") != "3")
                 {
                     brakAdd.SetAttribute("break", "1");
@@ -1094,17 +1093,17 @@ public partial class Generator : System.Web.UI.Page
         }
 
         // teraz dane modyfikowane
-        foreach (XmlNode nodemy in test)
+        foreach (XmlNode etapHarmonogramu in etapyHarmonogramu)
         {
-            XmlNodeList etapNodes = nodemy.SelectNodes("Etap");
-            foreach (XmlNode nodemy1 in etapNodes)
+            XmlNodeList etapNodes = etapHarmonogramu.SelectNodes("Etap");
+            foreach (XmlNode etap in etapNodes)
             {
-                XmlNodeList rokNodes = nodemy1.SelectNodes("Rok");
+                XmlNodeList rokNodes = etap.SelectNodes("Rok");
                 int rokCount = rokNodes.Count;
                 // Removes from the end down to index 2. Etap with two Rok or fewer are unchanged.
                 for (int x = rokCount; x > 2; x--)
                 {
-                    nodemy1.RemoveChild(rokNodes[x - 1]);
+                    etap.RemoveChild(rokNodes[x - 1]);
                 }
             }
         }
@@ -1118,26 +1117,26 @@ public partial class Generator : System.Web.UI.Page
             {
                 // dla każdego roku z pętli
                 XmlNodeList etapNodes3 = docXML.DocumentElement.SelectNodes("Wniosek/HarmonogramRealizacjiProjektu/Harmonogram/EtapHarmonogramu");
-                int tets2 = 0;
-                foreach (XmlNode nodemy1 in etapNodes3)
+                int nrEtapuHarmonogramu = 0;
+                foreach (XmlNode etapHarmonogramu in etapNodes3)
                 {
-                    int iterator2 = 0;
-                    XmlNodeList etapNodes1 = nodemy1.SelectNodes("Etap");
+                    int nrPrzetwarzanegoEtapu = 0;
+                    XmlNodeList etapNodes1 = etapHarmonogramu.SelectNodes("Etap");
                     //klonuje jedynie pierwszy okres ze wszystkich etapow (na celach modyfikowalności) 
-                    int xxxxx = 0;
-                    if (tets2 != 1)
+                    int nrEtapu = 0;
+                    if (nrEtapuHarmonogramu != 1)
                     {
-                        xxxxx = 1;
+                        nrEtapu = 1;
                     }
-                    foreach (XmlNode nodemy in etapNodes1)
+                    foreach (XmlNode etap in etapNodes1)
                     {
-                        if (xxxxx != 0)
+                        if (nrEtapu != 0)
                         {
                             if (w == 0)
                             {
                                 // Each Etap must still have a second Rok.
-                                XmlElement rok123 = (XmlElement)nodemy.SelectNodes("Rok")[1];
-                                if (iterator2 == 0 && tets2 == 1)
+                                XmlElement drugiRok = (XmlElement)etap.SelectNodes("Rok")[1];
+                                if (nrPrzetwarzanegoEtapu == 0 && nrEtapuHarmonogramu == 1)
                                 {
                                     // The second Etap of the second EtapHarmonogramu holds the
                                     // year label: "2015/2016" for November 2015 to February 2016,
@@ -1146,40 +1145,40 @@ public partial class Generator : System.Web.UI.Page
                                     {
                                         int s = dataRealizacjiOd.Year + w;
                                         int s1 = dataRealizacjiOd.Year + w + 1;
-                                        rok123.SetAttribute("val", s.ToString() + "/" + s1.ToString());
+                                        drugiRok.SetAttribute("val", s.ToString() + "/" + s1.ToString());
                                     }
                                     else
                                     {
                                         int s = dataRealizacjiOd.Year + w;
-                                        rok123.SetAttribute("val", s.ToString());
+                                        drugiRok.SetAttribute("val", s.ToString());
                                     }
                                 }
                                 else
                                 {
-                                    if (iterator2 == 1 && tets2 == 1)
+                                    if (nrPrzetwarzanegoEtapu == 1 && nrEtapuHarmonogramu == 1)
                                     {
                                         // The third Etap's first four Okres become "-", so at
                                         // least four are needed.
-                                        XmlNodeList temp3 = rok123.SelectNodes("Okres");
-                                        ((XmlElement)temp3[0]).SetAttribute("val", "-");
-                                        ((XmlElement)temp3[1]).SetAttribute("val", "-");
-                                        ((XmlElement)temp3[2]).SetAttribute("val", "-");
-                                        ((XmlElement)temp3[3]).SetAttribute("val", "-");
+                                        XmlNodeList okresy = drugiRok.SelectNodes("Okres");
+                                        ((XmlElement)okresy[0]).SetAttribute("val", "-");
+                                        ((XmlElement)okresy[1]).SetAttribute("val", "-");
+                                        ((XmlElement)okresy[2]).SetAttribute("val", "-");
+                                        ((XmlElement)okresy[3]).SetAttribute("val", "-");
                                     }
                                     else
                                     {
-                                        if (iterator2 == 2 && tets2 == 1)
+                                        if (nrPrzetwarzanegoEtapu == 2 && nrEtapuHarmonogramu == 1)
                                         {
                                             // The fourth Etap's Okres are numbered by calendar
                                             // month from the start month, wrapping after 12 and
                                             // stopping after 12 labels. Start month 11 gives 11,
                                             // 12, 1, 2 and on to 10.
-                                            XmlNodeList tempm = rok123.SelectNodes("Okres");
+                                            XmlNodeList miesiace = drugiRok.SelectNodes("Okres");
                                             //data rozpoczecia projektu
                                             int iterator_1 = 0;
                                             int _rok = 0;
                                             _rok = month;
-                                            foreach (XmlNode dateHelper in tempm)
+                                            foreach (XmlNode dateHelper in miesiace)
                                             {
                                                 if (iterator_1 == 12) break;
                                                 if (_rok > 12)
@@ -1201,25 +1200,25 @@ public partial class Generator : System.Web.UI.Page
                                             // "checked" becomes "unchecked", "unchecked" stays,
                                             // any other val is emptied, and every Beneficjent val
                                             // is emptied.
-                                            XmlNodeList temp3 = rok123.SelectNodes("Okres");
-                                            foreach (XmlNode temp2 in temp3)
+                                            XmlNodeList okresy = drugiRok.SelectNodes("Okres");
+                                            foreach (XmlNode komorka in okresy)
                                             {
-                                                if (((XmlElement)temp2).GetAttribute("val") == "checked")
+                                                if (((XmlElement)komorka).GetAttribute("val") == "checked")
                                                 {
-                                                    ((XmlElement)temp2).SetAttribute("val", "unchecked");
+                                                    ((XmlElement)komorka).SetAttribute("val", "unchecked");
                                                 }
                                                 else
                                                 {
-                                                    if (((XmlElement)temp2).GetAttribute("val") != "unchecked")
+                                                    if (((XmlElement)komorka).GetAttribute("val") != "unchecked")
                                                     {
-                                                        ((XmlElement)temp2).SetAttribute("val", "");
+                                                        ((XmlElement)komorka).SetAttribute("val", "");
                                                     }
                                                 }
                                             }
-                                            XmlNodeList temp4 = rok123.SelectNodes("Beneficjent");
-                                            foreach (XmlNode temp2 in temp4)
+                                            XmlNodeList beneficjenci = drugiRok.SelectNodes("Beneficjent");
+                                            foreach (XmlNode komorka in beneficjenci)
                                             {
-                                                ((XmlElement)temp2).SetAttribute("val", "");
+                                                ((XmlElement)komorka).SetAttribute("val", "");
                                             }
                                         }
                                     }
@@ -1231,7 +1230,7 @@ public partial class Generator : System.Web.UI.Page
                                 // children reset to "0". In the second Etap of the second
                                 // EtapHarmonogramu it is labelled with the start year plus w: 2016
                                 // for w = 1 and a start in 2015.
-                                XmlElement rokNew = (XmlElement)nodemy.SelectSingleNode("Rok").Clone();
+                                XmlElement rokNew = (XmlElement)etap.SelectSingleNode("Rok").Clone();
                                 foreach (XmlNode node1 in rokNew.ChildNodes)
                                 {
                                     XmlElement attr = (XmlElement)node1;
@@ -1241,20 +1240,20 @@ public partial class Generator : System.Web.UI.Page
                                     }
                                 }
                                 //zmieniac atrybut "val" dla kolejnych lat
-                                if (iterator2 == 0 && tets2 == 1)
+                                if (nrPrzetwarzanegoEtapu == 0 && nrEtapuHarmonogramu == 1)
                                 {
                                     int d = dataRealizacjiOd.Year + w;
                                     rokNew.SetAttribute("val", d.ToString());
                                 }
                                 // In this branch an Etap with break "1" gives the added year break
                                 // "0".
-                                if (((XmlElement)nodemy).GetAttribute("break") == "1")
+                                if (((XmlElement)etap).GetAttribute("break") == "1")
                                 {
                                     rokNew.SetAttribute("break", "0");
                                 }
-                                XmlNodeList trzebaPrzesunac = nodemy.SelectNodes("Rok");
+                                XmlNodeList trzebaPrzesunac = etap.SelectNodes("Rok");
                                 XmlNode przed = trzebaPrzesunac[trzebaPrzesunac.Count - 1];
-                                nodemy.InsertAfter(rokNew, przed);
+                                etap.InsertAfter(rokNew, przed);
                                 // After insertion the new year's break is forced to "0" unless it
                                 // is "3". When it is "3", every break other than "3" in the whole
                                 // Etap, down to three levels below it, becomes "0". The casts
@@ -1268,7 +1267,7 @@ public partial class Generator : System.Web.UI.Page
                                 {
                                     if (rokNew.ChildNodes != null)
                                     {
-                                        foreach (XmlNode child1 in nodemy.ChildNodes)
+                                        foreach (XmlNode child1 in etap.ChildNodes)
                                         {
                                             if (((XmlElement)child1).GetAttribute("break") != "3")
                                             {
@@ -1305,11 +1304,11 @@ public partial class Generator : System.Web.UI.Page
                                     }
                                 }
                             }
-                            iterator2++;
+                            nrPrzetwarzanegoEtapu++;
                         }
-                        xxxxx++;
+                        nrEtapu++;
                     }
-                    tets2++;
+                    nrEtapuHarmonogramu++;
                 }
             }
             //modyfikacja liczby kolumn dla Roku na podstawie Okresow i przesuniecie A+B na "właściwy Okres"
@@ -1597,38 +1596,38 @@ public partial class Generator : System.Web.UI.Page
                         XmlNodeList rokNodes = etp.SelectNodes("Rok");
                         // The copy is appended as the last child of the Etap, after any children
                         // that are not Rok.
-                        XmlNode etpNext = rokNodes[0].Clone();
-                        etp.AppendChild(etpNext);
-                        XmlNodeList Okres11 = etpNext.SelectNodes("Okres");
-                        XmlNodeList Okres12 = etpNext.SelectNodes("Beneficjent");
+                        XmlNode rokKoncowy = rokNodes[0].Clone();
+                        etp.AppendChild(rokKoncowy);
+                        XmlNodeList okresy = rokKoncowy.SelectNodes("Okres");
+                        XmlNodeList beneficjenci = rokKoncowy.SelectNodes("Beneficjent");
 
-                        if (Okres11 != null && Okres11.Count > 0)
+                        if (okresy != null && okresy.Count > 0)
                         {
-                            foreach (XmlNode Okres12Child in Okres11)
+                            foreach (XmlNode okres in okresy)
                             {
                                 // Copies in the second EtapHarmonogramu get break "1", and all
                                 // others get "0".
                                 if (iter2 != 1)
                                 {
-                                    ((XmlElement)Okres12Child).SetAttribute("break", "0");
+                                    ((XmlElement)okres).SetAttribute("break", "0");
                                 }
                                 else
                                 {
-                                    ((XmlElement)Okres12Child).SetAttribute("break", "1");
+                                    ((XmlElement)okres).SetAttribute("break", "1");
                                 }
                             }
                         }
-                        if (Okres12 != null && Okres12.Count > 0)
+                        if (beneficjenci != null && beneficjenci.Count > 0)
                         {
-                            foreach (XmlNode Okres13Child in Okres12)
+                            foreach (XmlNode beneficjent in beneficjenci)
                             {
                                 if (iter2 != 1)
                                 {
-                                    ((XmlElement)Okres13Child).SetAttribute("break", "0");
+                                    ((XmlElement)beneficjent).SetAttribute("break", "0");
                                 }
                                 else
                                 {
-                                    ((XmlElement)Okres13Child).SetAttribute("break", "1");
+                                    ((XmlElement)beneficjent).SetAttribute("break", "1");
                                 }
                             }
                         }
@@ -1636,7 +1635,7 @@ public partial class Generator : System.Web.UI.Page
                         // year, such as "2016".
                         if (iter3 == 1 && iter2 == 1)
                         {
-                            ((XmlElement)etpNext).SetAttribute("val", dataRealizacjiDo.Year.ToString());
+                            ((XmlElement)rokKoncowy).SetAttribute("val", dataRealizacjiDo.Year.ToString());
                         }
                         if (rokNodes.Count > 2)
                         {
@@ -1750,35 +1749,35 @@ public partial class Generator : System.Web.UI.Page
             {
                 // dla każdego roku z pętli
                 XmlNodeList etapNodes3 = docXML.DocumentElement.SelectNodes("Wniosek/HarmonogramRealizacjiProjektu/Harmonogram/EtapHarmonogramu");
-                int tets2 = 0;
-                foreach (XmlNode nodemy1 in etapNodes3)
+                int nrEtapuHarmonogramu = 0;
+                foreach (XmlNode etapHarmonogramu in etapNodes3)
                 {
-                    int iterator2 = 0;
-                    XmlNodeList etapNodes1 = nodemy1.SelectNodes("Etap");
-                    int xxxxx = 0;
-                    if (tets2 != 1)
+                    int nrPrzetwarzanegoEtapu = 0;
+                    XmlNodeList etapNodes1 = etapHarmonogramu.SelectNodes("Etap");
+                    int nrEtapu = 0;
+                    if (nrEtapuHarmonogramu != 1)
                     {
-                        xxxxx = 1;
+                        nrEtapu = 1;
                     }
-                    foreach (XmlNode nodemy in etapNodes1)
+                    foreach (XmlNode etap in etapNodes1)
                     {
-                        if (xxxxx != 0)
+                        if (nrEtapu != 0)
                         {
                             if (w == 0)
                             {
                                 // Each Etap must still have a second Rok.
-                                XmlElement rok123 = (XmlElement)nodemy.SelectNodes("Rok")[1];
-                                if (iterator2 == 0 && tets2 == 1)
+                                XmlElement drugiRok = (XmlElement)etap.SelectNodes("Rok")[1];
+                                if (nrPrzetwarzanegoEtapu == 0 && nrEtapuHarmonogramu == 1)
                                 {
                                     int s = dataRealizacjiOd.Year + w;
-                                    rok123.SetAttribute("val", s.ToString());
+                                    drugiRok.SetAttribute("val", s.ToString());
                                 }
-                                else if (iterator2 == 2 && tets2 == 1)
+                                else if (nrPrzetwarzanegoEtapu == 2 && nrEtapuHarmonogramu == 1)
                                 {
-                                    XmlNodeList tempm = rok123.SelectNodes("Okres");
+                                    XmlNodeList miesiace = drugiRok.SelectNodes("Okres");
                                     //data rozpoczecia projektu
                                     int _rok = 1;
-                                    foreach (XmlNode dateHelper in tempm)
+                                    foreach (XmlNode dateHelper in miesiace)
                                     {
                                         ((XmlElement)dateHelper).SetAttribute("val", _rok.ToString());
                                         _rok++;
@@ -1790,7 +1789,7 @@ public partial class Generator : System.Web.UI.Page
                                 // Added years copy the first Rok and are labelled with the start
                                 // year plus w: 2016 for w = 1 and a start in 2015. An Etap with
                                 // break "1" passes it to the new year.
-                                XmlElement rokNew = (XmlElement)nodemy.SelectSingleNode("Rok").Clone();
+                                XmlElement rokNew = (XmlElement)etap.SelectSingleNode("Rok").Clone();
                                 foreach (XmlNode node1 in rokNew.ChildNodes)
                                 {
                                     XmlElement attr = (XmlElement)node1;
@@ -1800,24 +1799,24 @@ public partial class Generator : System.Web.UI.Page
                                     }
                                 }
                                 //zmieniac atrybut "val" dla kolejnych lat
-                                if (iterator2 == 0 && tets2 == 1)
+                                if (nrPrzetwarzanegoEtapu == 0 && nrEtapuHarmonogramu == 1)
                                 {
                                     int d = dataRealizacjiOd.Year + w;
                                     rokNew.SetAttribute("val", d.ToString());
                                 }
-                                if (((XmlElement)nodemy).GetAttribute("break") == "1")
+                                if (((XmlElement)etap).GetAttribute("break") == "1")
                                 {
                                     rokNew.SetAttribute("break", "1");
                                 }
-                                XmlNodeList trzebaPrzesunac = nodemy.SelectNodes("Rok");
+                                XmlNodeList trzebaPrzesunac = etap.SelectNodes("Rok");
                                 XmlNode przed = trzebaPrzesunac[trzebaPrzesunac.Count - 1];
-                                nodemy.InsertAfter(rokNew, przed);
+                                etap.InsertAfter(rokNew, przed);
                             }
-                            iterator2++;
+                            nrPrzetwarzanegoEtapu++;
                         }
-                        xxxxx++;
+                        nrEtapu++;
                     }
-                    tets2++;
+                    nrEtapuHarmonogramu++;
                 }
             }
             XmlNodeList etapNodes5 = docXML.DocumentElement.SelectNodes("Wniosek/HarmonogramRealizacjiProjektu/Harmonogram/EtapHarmonogramu");
@@ -1909,58 +1908,58 @@ public partial class Generator : System.Web.UI.Page
             {
                 // dla każdego roku z pętli
                 XmlNodeList etapNodes3 = docXML.DocumentElement.SelectNodes("Wniosek/HarmonogramRealizacjiProjektu/Harmonogram/EtapHarmonogramu");
-                int tets2 = 0;
-                foreach (XmlNode nodemy1 in etapNodes3)
+                int nrEtapuHarmonogramu = 0;
+                foreach (XmlNode etapHarmonogramu in etapNodes3)
                 {
-                    int iterator2 = 0;
-                    XmlNodeList etapNodes1 = nodemy1.SelectNodes("Etap");
-                    int xxxxx = 0;
-                    if (tets2 != 1)
+                    int nrPrzetwarzanegoEtapu = 0;
+                    XmlNodeList etapNodes1 = etapHarmonogramu.SelectNodes("Etap");
+                    int nrEtapu = 0;
+                    if (nrEtapuHarmonogramu != 1)
                     {
-                        xxxxx = 1;
+                        nrEtapu = 1;
                     }
-                    foreach (XmlNode nodemy in etapNodes1)
+                    foreach (XmlNode etap in etapNodes1)
                     {
-                        if (xxxxx != 0)
+                        if (nrEtapu != 0)
                         {
                             if (w == 0)
                             {
                                 // Each Etap must still have a second Rok.
-                                XmlElement rok123 = (XmlElement)nodemy.SelectNodes("Rok")[1];
-                                if (iterator2 == 0 && tets2 == 1)
+                                XmlElement drugiRok = (XmlElement)etap.SelectNodes("Rok")[1];
+                                if (nrPrzetwarzanegoEtapu == 0 && nrEtapuHarmonogramu == 1)
                                 {
                                     if (month > 1)
                                     {
                                         int s = dataRealizacjiOd.Year + w;
                                         int s1 = dataRealizacjiOd.Year + w + 1;
-                                        rok123.SetAttribute("val", s.ToString() + "/" + s1.ToString());
+                                        drugiRok.SetAttribute("val", s.ToString() + "/" + s1.ToString());
                                     }
                                     else
                                     {
                                         int s = dataRealizacjiOd.Year + w;
-                                        rok123.SetAttribute("val", s.ToString());
+                                        drugiRok.SetAttribute("val", s.ToString());
                                     }
                                 }
                                 else
                                 {
-                                    if (iterator2 == 1 && tets2 == 1)
+                                    if (nrPrzetwarzanegoEtapu == 1 && nrEtapuHarmonogramu == 1)
                                     {
-                                        XmlNodeList temp3 = rok123.SelectNodes("Okres");
-                                        ((XmlElement)temp3[0]).SetAttribute("val", "-");
-                                        ((XmlElement)temp3[1]).SetAttribute("val", "-");
-                                        ((XmlElement)temp3[2]).SetAttribute("val", "-");
-                                        ((XmlElement)temp3[3]).SetAttribute("val", "-");
+                                        XmlNodeList okresy = drugiRok.SelectNodes("Okres");
+                                        ((XmlElement)okresy[0]).SetAttribute("val", "-");
+                                        ((XmlElement)okresy[1]).SetAttribute("val", "-");
+                                        ((XmlElement)okresy[2]).SetAttribute("val", "-");
+                                        ((XmlElement)okresy[3]).SetAttribute("val", "-");
                                     }
                                     else
                                     {
-                                        if (iterator2 == 2 && tets2 == 1)
+                                        if (nrPrzetwarzanegoEtapu == 2 && nrEtapuHarmonogramu == 1)
                                         {
-                                            XmlNodeList tempm = rok123.SelectNodes("Okres");
+                                            XmlNodeList miesiace = drugiRok.SelectNodes("Okres");
                                             //data rozpoczecia projektu
                                             int iterator_1 = 0;
                                             int _rok = 0;
                                             _rok = month;
-                                            foreach (XmlNode dateHelper in tempm)
+                                            foreach (XmlNode dateHelper in miesiace)
                                             {
                                                 if (iterator_1 == 12) break;
                                                 if (_rok > 12)
@@ -1978,25 +1977,25 @@ public partial class Generator : System.Web.UI.Page
                                         }
                                         else
                                         {
-                                            XmlNodeList temp3 = rok123.SelectNodes("Okres");
-                                            foreach (XmlNode temp2 in temp3)
+                                            XmlNodeList okresy = drugiRok.SelectNodes("Okres");
+                                            foreach (XmlNode komorka in okresy)
                                             {
-                                                if (((XmlElement)temp2).GetAttribute("val") == "checked")
+                                                if (((XmlElement)komorka).GetAttribute("val") == "checked")
                                                 {
-                                                    ((XmlElement)temp2).SetAttribute("val", "unchecked");
+                                                    ((XmlElement)komorka).SetAttribute("val", "unchecked");
                                                 }
                                                 else
                                                 {
-                                                    if (((XmlElement)temp2).GetAttribute("val") != "unchecked")
+                                                    if (((XmlElement)komorka).GetAttribute("val") != "unchecked")
                                                     {
-                                                        ((XmlElement)temp2).SetAttribute("val", "");
+                                                        ((XmlElement)komorka).SetAttribute("val", "");
                                                     }
                                                 }
                                             }
-                                            XmlNodeList temp4 = rok123.SelectNodes("Beneficjent");
-                                            foreach (XmlNode temp2 in temp4)
+                                            XmlNodeList beneficjenci = drugiRok.SelectNodes("Beneficjent");
+                                            foreach (XmlNode komorka in beneficjenci)
                                             {
-                                                ((XmlElement)temp2).SetAttribute("val", "");
+                                                ((XmlElement)komorka).SetAttribute("val", "");
                                             }
                                         }
                                     }
@@ -2004,7 +2003,7 @@ public partial class Generator : System.Web.UI.Page
                             }
                             else
                             {
-                                XmlElement rokNew = (XmlElement)nodemy.SelectSingleNode("Rok").Clone();
+                                XmlElement rokNew = (XmlElement)etap.SelectSingleNode("Rok").Clone();
                                 foreach (XmlNode node1 in rokNew.ChildNodes)
                                 {
                                     XmlElement attr = (XmlElement)node1;
@@ -2014,18 +2013,18 @@ public partial class Generator : System.Web.UI.Page
                                     }
                                 }
                                 //zmieniac atrybut "val" dla kolejnych lat
-                                if (iterator2 == 0 && tets2 == 1)
+                                if (nrPrzetwarzanegoEtapu == 0 && nrEtapuHarmonogramu == 1)
                                 {
                                     int d = dataRealizacjiOd.Year + w;
                                     rokNew.SetAttribute("val", d.ToString());
                                 }
-                                if (((XmlElement)nodemy).GetAttribute("break") == "1")
+                                if (((XmlElement)etap).GetAttribute("break") == "1")
                                 {
                                     rokNew.SetAttribute("break", "0");
                                 }
-                                XmlNodeList trzebaPrzesunac = nodemy.SelectNodes("Rok");
+                                XmlNodeList trzebaPrzesunac = etap.SelectNodes("Rok");
                                 XmlNode przed = trzebaPrzesunac[trzebaPrzesunac.Count - 1];
-                                nodemy.InsertAfter(rokNew, przed);
+                                etap.InsertAfter(rokNew, przed);
                                 if (rokNew.GetAttribute("break") != "3")
                                 {
                                     rokNew.SetAttribute("break", "0");
@@ -2034,7 +2033,7 @@ public partial class Generator : System.Web.UI.Page
                                 {
                                     if (rokNew.ChildNodes != null)
                                     {
-                                        foreach (XmlNode child1 in nodemy.ChildNodes)
+                                        foreach (XmlNode child1 in etap.ChildNodes)
                                         {
                                             if (((XmlElement)child1).GetAttribute("break") != "3")
                                             {
@@ -2071,11 +2070,11 @@ public partial class Generator : System.Web.UI.Page
                                     }
                                 }
                             }
-                            iterator2++;
+                            nrPrzetwarzanegoEtapu++;
                         }
-                        xxxxx++;
+                        nrEtapu++;
                     }
-                    tets2++;
+                    nrEtapuHarmonogramu++;
                 }
             }
             //modyfikacja liczby kolumn dla Roku na podstawie Okresow i przesuniecie A+B na "właściwy Okres"
@@ -2422,20 +2421,20 @@ public partial class Generator : System.Web.UI.Page
         // Every Okres and Beneficjent in the first EtapHarmonogramu gets break "1" unless it holds
         // "3". These nodes are still attached, since the rebuild paths only change Rok and what
         // lies below.
-        XmlNode harmEtap11 = test[0];
-        XmlNodeList test5 = harmEtap11.SelectNodes("Etap/Rok/Okres");
-        foreach (XmlNode tt1 in test5)
+        XmlNode harmEtap11 = etapyHarmonogramu[0];
+        XmlNodeList okresyPierwszegoEtapu = harmEtap11.SelectNodes("Etap/Rok/Okres");
+        foreach (XmlNode komorka in okresyPierwszegoEtapu)
         {
-            XmlElement brakAdd = (XmlElement)tt1;
+            XmlElement brakAdd = (XmlElement)komorka;
             if (brakAdd.GetAttribute("break") != "3")
             {
                 brakAdd.SetAttribute("break", "1");
             }
         }
-        XmlNodeList test6 = harmEtap11.SelectNodes("Etap/Rok/Beneficjent");
-        foreach (XmlNode tt1 in test6)
+        XmlNodeList beneficjenciPierwszegoEtapu = harmEtap11.SelectNodes("Etap/Rok/Beneficjent");
+        foreach (XmlNode komorka in beneficjenciPierwszegoEtapu)
         {
-            XmlElement brakAdd = (XmlElement)tt1;
+            XmlElement brakAdd = (XmlElement)komorka;
             if (brakAdd.GetAttribute("break") != "3")
             {
                 brakAdd.SetAttribute("break", "1");
