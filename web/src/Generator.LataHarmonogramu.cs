@@ -61,12 +61,10 @@ public partial class Generator : System.Web.UI.Page
         // zmienne
         int rok = 0;
         int rok1 = 0;
-        int month = -1;
         // month is the start month and month2 the end month, both 1 to 12. They drive the quarter
         // and month-number rules below.
-        month = dataRealizacjiOd.Month;
-        int month2 = 12;
-        month2 = dataRealizacjiDo.Month;
+        int month = dataRealizacjiOd.Month;
+        int month2 = dataRealizacjiDo.Month;
 
         //pierwszy rok
         if (dataRealizacjiOd > dataRealizacjiDo) return;
@@ -93,12 +91,9 @@ public partial class Generator : System.Web.UI.Page
             rok = (dataRealizacjiDo.Month - dataRealizacjiOd.Month) + 1;
         }
 
-        TimeSpan span = dataRealizacjiDo.Subtract(dataRealizacjiOd);
-        DateTime diff = new DateTime(span.Ticks);
-        int ileLat = diff.Year;
         // ileLat counts the calendar years the period touches, both ends included: 2015-11 to
         // 2017-02 gives 3.
-        ileLat = dataRealizacjiDo.Year - dataRealizacjiOd.Year;
+        int ileLat = dataRealizacjiDo.Year - dataRealizacjiOd.Year;
         ileLat++;
 
         //ostatni zrealizowany rok
@@ -1176,8 +1171,7 @@ public partial class Generator : System.Web.UI.Page
                                             XmlNodeList miesiace = drugiRok.SelectNodes("Okres");
                                             //data rozpoczecia projektu
                                             int iterator_1 = 0;
-                                            int _rok = 0;
-                                            _rok = month;
+                                            int _rok = month;
                                             foreach (XmlNode dateHelper in miesiace)
                                             {
                                                 if (iterator_1 == 12) break;
@@ -1957,8 +1951,7 @@ public partial class Generator : System.Web.UI.Page
                                             XmlNodeList miesiace = drugiRok.SelectNodes("Okres");
                                             //data rozpoczecia projektu
                                             int iterator_1 = 0;
-                                            int _rok = 0;
-                                            _rok = month;
+                                            int _rok = month;
                                             foreach (XmlNode dateHelper in miesiace)
                                             {
                                                 if (iterator_1 == 12) break;
