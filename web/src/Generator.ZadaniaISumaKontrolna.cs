@@ -343,60 +343,58 @@ public partial class Generator : System.Web.UI.Page
             }//koniec pętli wstawiania.
 
             //ustw tymczasowe zmienne dla wszytskich kategorii
-            XmlNodeList różneLata4_1 = kategorii4_1.SelectNodes("Rok");
-            // In these blocks the names are crossed: values flow from the Newkategorii nodes,
-            // taken from the detailed budget, into the kategorii nodes of the summary budget.
-            XmlNodeList LataDane4_1 = Newkategorii4_1.SelectNodes("Rok");
-            XmlElement ogółem4_1 = (XmlElement)kategorii4_1.SelectSingleNode("Ogolem");
-            XmlElement ogółemdane4_1 = (XmlElement)Newkategorii4_1.SelectSingleNode("Razem");
+            XmlNodeList LataDane4_1 = kategorii4_1.SelectNodes("Rok");
+            XmlNodeList różneLata4_1 = Newkategorii4_1.SelectNodes("Rok");
+            XmlElement ogółemdane4_1 = (XmlElement)kategorii4_1.SelectSingleNode("Ogolem");
+            XmlElement ogółem4_1 = (XmlElement)Newkategorii4_1.SelectSingleNode("Razem");
 
             //wstaw dane.
-            ogółem4_1.SetAttribute("val", ogółemdane4_1.GetAttribute("val").Replace(",", "."));
+            ogółemdane4_1.SetAttribute("val", ogółem4_1.GetAttribute("val").Replace(",", "."));
 
             //ustw tymczasowe zmienne dla wszytskich kategorii
-            XmlNodeList różneLata4_1_1 = kategorii4_1_1.SelectNodes("Rok");
-            XmlNodeList LataDane4_1_1 = Newkategorii4_1_1.SelectNodes("Rok");
-            XmlElement ogółem4_1_1 = (XmlElement)kategorii4_1_1.SelectSingleNode("Ogolem");
-            XmlElement ogółemdane4_1_1 = (XmlElement)Newkategorii4_1_1.SelectSingleNode("Razem");
+            XmlNodeList LataDane4_1_1 = kategorii4_1_1.SelectNodes("Rok");
+            XmlNodeList różneLata4_1_1 = Newkategorii4_1_1.SelectNodes("Rok");
+            XmlElement ogółemdane4_1_1 = (XmlElement)kategorii4_1_1.SelectSingleNode("Ogolem");
+            XmlElement ogółem4_1_1 = (XmlElement)Newkategorii4_1_1.SelectSingleNode("Razem");
 
             //wstaw dane.
-            ogółem4_1_1.SetAttribute("val", ogółemdane4_1_1.GetAttribute("val").Replace(",", "."));
+            ogółemdane4_1_1.SetAttribute("val", ogółem4_1_1.GetAttribute("val").Replace(",", "."));
 
             //ustw tymczasowe zmienne dla wszytskich kategorii
-            XmlNodeList różneLata4_1_2 = kategorii4_1_2.SelectNodes("Rok");
-            XmlNodeList LataDane4_1_2 = Newkategorii4_1_2.SelectNodes("Rok");
-            XmlElement ogółem4_1_2 = (XmlElement)kategorii4_1_2.SelectSingleNode("Ogolem");
-            XmlElement ogółemdane4_1_2 = (XmlElement)Newkategorii4_1_2.SelectSingleNode("Razem");
+            XmlNodeList LataDane4_1_2 = kategorii4_1_2.SelectNodes("Rok");
+            XmlNodeList różneLata4_1_2 = Newkategorii4_1_2.SelectNodes("Rok");
+            XmlElement ogółemdane4_1_2 = (XmlElement)kategorii4_1_2.SelectSingleNode("Ogolem");
+            XmlElement ogółem4_1_2 = (XmlElement)Newkategorii4_1_2.SelectSingleNode("Razem");
 
             //wstaw dane.
-            ogółem4_1_2.SetAttribute("val", ogółemdane4_1_2.GetAttribute("val").Replace(",", "."));
+            ogółemdane4_1_2.SetAttribute("val", ogółem4_1_2.GetAttribute("val").Replace(",", "."));
 
             //ustw tymczasowe zmienne dla wszytskich kategorii
-            XmlNodeList różneLata4_1_2_1 = kategorii4_1_2_1.SelectNodes("Rok");
-            XmlNodeList LataDane4_1_2_1 = Newkategorii4_1_2_1.SelectNodes("Rok");
-            XmlElement ogółem4_1_2_1 = (XmlElement)kategorii4_1_2_1.SelectSingleNode("Ogolem");
-            XmlElement ogółemdane4_1_2_1 = (XmlElement)Newkategorii4_1_2_1.SelectSingleNode("Razem");
+            XmlNodeList LataDane4_1_2_1 = kategorii4_1_2_1.SelectNodes("Rok");
+            XmlNodeList różneLata4_1_2_1 = Newkategorii4_1_2_1.SelectNodes("Rok");
+            XmlElement ogółemdane4_1_2_1 = (XmlElement)kategorii4_1_2_1.SelectSingleNode("Ogolem");
+            XmlElement ogółem4_1_2_1 = (XmlElement)Newkategorii4_1_2_1.SelectSingleNode("Razem");
 
             //wstaw dane.
-            ogółem4_1_2_1.SetAttribute("val", ogółemdane4_1_2_1.GetAttribute("val").Replace(",", "."));
+            ogółemdane4_1_2_1.SetAttribute("val", ogółem4_1_2_1.GetAttribute("val").Replace(",", "."));
 
             //ustw tymczasowe zmienne dla wszytskich kategorii
-            XmlNodeList różneLata4_1_3 = kategorii4_1_3.SelectNodes("Rok");
-            XmlNodeList LataDane4_1_3 = Newkategorii4_1_3.SelectNodes("Rok");
-            XmlElement ogółem4_1_3 = (XmlElement)kategorii4_1_3.SelectSingleNode("Ogolem");
-            XmlElement ogółemdane4_1_3 = (XmlElement)Newkategorii4_1_3.SelectSingleNode("Razem");
+            XmlNodeList LataDane4_1_3 = kategorii4_1_3.SelectNodes("Rok");
+            XmlNodeList różneLata4_1_3 = Newkategorii4_1_3.SelectNodes("Rok");
+            XmlElement ogółemdane4_1_3 = (XmlElement)kategorii4_1_3.SelectSingleNode("Ogolem");
+            XmlElement ogółem4_1_3 = (XmlElement)Newkategorii4_1_3.SelectSingleNode("Razem");
 
             //wstaw dane.
-            ogółem4_1_3.SetAttribute("val", ogółemdane4_1_3.GetAttribute("val").Replace(",", "."));
+            ogółemdane4_1_3.SetAttribute("val", ogółem4_1_3.GetAttribute("val").Replace(",", "."));
 
             //ustw tymczasowe zmienne dla wszytskich kategorii
-            XmlNodeList różneLata4_1_3_1 = kategorii4_1_3_1.SelectNodes("Rok");
-            XmlNodeList LataDane4_1_3_1 = Newkategorii4_1_3_1.SelectNodes("Rok");
-            XmlElement ogółem4_1_3_1 = (XmlElement)kategorii4_1_3_1.SelectSingleNode("Ogolem");
-            XmlElement ogółemdane4_1_3_1 = (XmlElement)Newkategorii4_1_3_1.SelectSingleNode("Razem");
+            XmlNodeList LataDane4_1_3_1 = kategorii4_1_3_1.SelectNodes("Rok");
+            XmlNodeList różneLata4_1_3_1 = Newkategorii4_1_3_1.SelectNodes("Rok");
+            XmlElement ogółemdane4_1_3_1 = (XmlElement)kategorii4_1_3_1.SelectSingleNode("Ogolem");
+            XmlElement ogółem4_1_3_1 = (XmlElement)Newkategorii4_1_3_1.SelectSingleNode("Razem");
 
             //wstaw dane.
-            ogółem4_1_3_1.SetAttribute("val", ogółemdane4_1_3_1.GetAttribute("val").Replace(",", "."));
+            ogółemdane4_1_3_1.SetAttribute("val", ogółem4_1_3_1.GetAttribute("val").Replace(",", "."));
 
 
             //Wkład własny
@@ -406,38 +404,38 @@ public partial class Generator : System.Web.UI.Page
             XmlElement _OldWkład = (XmlElement)(_OldBudzet
                 .SelectSingleNode("Kategoria[Kategoria/@val='4.3.2 w tym wkład prywatny']"));
 
-            XmlElement _NewWkładOgolem = (XmlElement)_OldWkład.SelectSingleNode("Ogolem");
-            XmlElement _OldWkładOgolem = (XmlElement)wkład.SelectSingleNode("Razem");
+            XmlElement _OldWkładOgolem = (XmlElement)_OldWkład.SelectSingleNode("Ogolem");
+            XmlElement _NewWkładOgolem = (XmlElement)wkład.SelectSingleNode("Razem");
 
-            _NewWkładOgolem.SetAttribute("val", _OldWkładOgolem.GetAttribute("val").Replace(",", "."));
+            _OldWkładOgolem.SetAttribute("val", _NewWkładOgolem.GetAttribute("val").Replace(",", "."));
 
-            XmlNodeList _NewWkładR = _OldWkład.SelectNodes("Rok");
-            XmlNodeList _OldWkładR = wkład.SelectNodes("Rok");
+            XmlNodeList _OldWkładR = _OldWkład.SelectNodes("Rok");
+            XmlNodeList _NewWkładR = wkład.SelectNodes("Rok");
 
 
             //przepisanie wszystkiego do starego budzetu.
             for (int lata = 0; lata < latOg; lata++)
             {
-                ((XmlElement)(różneLata4_1[lata])).SetAttribute("val",
-                        ((XmlElement)(LataDane4_1[lata].SelectSingleNode("Suma"))).GetAttribute("val").Replace(",", "."));
+                ((XmlElement)(LataDane4_1[lata])).SetAttribute("val",
+                        ((XmlElement)(różneLata4_1[lata].SelectSingleNode("Suma"))).GetAttribute("val").Replace(",", "."));
 
-                ((XmlElement)(różneLata4_1_1[lata])).SetAttribute("val",
-                        ((XmlElement)(LataDane4_1_1[lata].SelectSingleNode("Suma"))).GetAttribute("val").Replace(",", "."));
+                ((XmlElement)(LataDane4_1_1[lata])).SetAttribute("val",
+                        ((XmlElement)(różneLata4_1_1[lata].SelectSingleNode("Suma"))).GetAttribute("val").Replace(",", "."));
 
-                ((XmlElement)(różneLata4_1_2[lata])).SetAttribute("val",
-                        ((XmlElement)(LataDane4_1_2[lata].SelectSingleNode("Suma"))).GetAttribute("val").Replace(",", "."));
+                ((XmlElement)(LataDane4_1_2[lata])).SetAttribute("val",
+                        ((XmlElement)(różneLata4_1_2[lata].SelectSingleNode("Suma"))).GetAttribute("val").Replace(",", "."));
 
-                ((XmlElement)(różneLata4_1_2_1[lata])).SetAttribute("val",
-                        ((XmlElement)(LataDane4_1_2_1[lata].SelectSingleNode("Suma"))).GetAttribute("val").Replace(",", "."));
+                ((XmlElement)(LataDane4_1_2_1[lata])).SetAttribute("val",
+                        ((XmlElement)(różneLata4_1_2_1[lata].SelectSingleNode("Suma"))).GetAttribute("val").Replace(",", "."));
 
-                ((XmlElement)(różneLata4_1_3[lata])).SetAttribute("val",
-                        ((XmlElement)(LataDane4_1_3[lata].SelectSingleNode("Suma"))).GetAttribute("val").Replace(",", "."));
+                ((XmlElement)(LataDane4_1_3[lata])).SetAttribute("val",
+                        ((XmlElement)(różneLata4_1_3[lata].SelectSingleNode("Suma"))).GetAttribute("val").Replace(",", "."));
 
-                ((XmlElement)(różneLata4_1_3_1[lata])).SetAttribute("val",
-                        ((XmlElement)(LataDane4_1_3_1[lata].SelectSingleNode("Suma"))).GetAttribute("val").Replace(",", "."));
+                ((XmlElement)(LataDane4_1_3_1[lata])).SetAttribute("val",
+                        ((XmlElement)(różneLata4_1_3_1[lata].SelectSingleNode("Suma"))).GetAttribute("val").Replace(",", "."));
 
-                ((XmlElement)(_NewWkładR[lata])).SetAttribute("val",
-                        ((XmlElement)(_OldWkładR[lata].SelectSingleNode("Suma"))).GetAttribute("val").Replace(",", "."));
+                ((XmlElement)(_OldWkładR[lata])).SetAttribute("val",
+                        ((XmlElement)(_NewWkładR[lata].SelectSingleNode("Suma"))).GetAttribute("val").Replace(",", "."));
             }
         }
         catch (Exception) 
@@ -519,9 +517,8 @@ public partial class Generator : System.Web.UI.Page
         if (listaBledow != null)
             dataToControl.DocumentElement.RemoveChild(listaBledow);
 
-        // Despite the variable name, the encoding is UTF-16; changing it changes every checksum
-        // already issued.
-        Encoding ASCIIEncoding = Encoding.Unicode;
+        // The encoding is UTF-16; changing it changes every checksum already issued.
+        Encoding encoding = Encoding.Unicode;
 
         // Every v attribute is dropped before hashing, so v values never affect the checksum.
         XmlNodeList noderV = dataToControl.SelectNodes("//@v/..");
@@ -534,12 +531,12 @@ public partial class Generator : System.Web.UI.Page
             noderV = dataToControl.SelectNodes("//@v/..");
         }
 
-        byte[] data = ASCIIEncoding.GetBytes(dataToControl.OuterXml);
+        byte[] data = encoding.GetBytes(dataToControl.OuterXml);
         // The hash covers the exact OuterXml text, so any change in attribute order, whitespace or
         // serialization changes the result.
         md5.ComputeHash(data);
 
-        byte[] res = (byte[])md5.Hash;
+        byte[] res = md5.Hash;
 
         string sumaKontrolnaText = String.Empty;
 
