@@ -18,10 +18,8 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
     /// indirect-cost percentages. Later steps read values written by earlier ones, so the order of
     /// the regions matters.
     /// </summary>
-    private void przeliczanieSzczegolowyBudzet(XmlDocument _xmlDoc)
+    private void przeliczanieSzczegolowyBudzet(XmlDocument xmlDoc)
     {
-        XmlDocument xmlDoc = _xmlDoc;
-
         // A null document is treated as an expired session; the redirect ends the request before
         // anything is computed.
         if (xmlDoc == null)
@@ -235,17 +233,17 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
         for (int i = 0; i < years; i++)
         {
             double rokSuma = 0;
-            double logBez = 0;
-            double logPos = 0;
-            double log5 = 0;
+            double kosztyBezRoku = 0;
+            double kosztyPosRoku = 0;
+            double wPomocyPubRoku = 0;
 
             // The text written just above is reparsed; on failure it is only rewritten in
             // normalised form and adds nothing to the yearly total.
             if (double.TryParse(cutDecimalText(((XmlElement)roki3[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")),
-                    out logBez))
+                    out kosztyBezRoku))
             {
-                rokSuma += logBez;
-                kosztyBezSumaSuma += logBez;
+                rokSuma += kosztyBezRoku;
+                kosztyBezSumaSuma += kosztyBezRoku;
             }
             else
             {
@@ -256,26 +254,26 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
 
             // Indirect costs per year are read from the row as entered, not computed here.
             if (double.TryParse(cutDecimalText(((XmlElement)roki4[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")),
-                    out logPos))
+                    out kosztyPosRoku))
             {
-                rokSuma += logPos;
-                kosztyPosSuma += logPos;
+                rokSuma += kosztyPosRoku;
+                kosztyPosSuma += kosztyPosRoku;
 
                 if (!pubCrossFin)
                 {
-                    wydatkiPozaPomocaSuma[i] += logPos;
-                    wydatkiPozaPomocaSuma[years] += logPos;
+                    wydatkiPozaPomocaSuma[i] += kosztyPosRoku;
+                    wydatkiPozaPomocaSuma[years] += kosztyPosRoku;
                 }
                 else if (
                     double.TryParse(cutDecimalText(((XmlElement)roki6[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")),
-                        out log5))
+                        out wPomocyPubRoku))
                 {
-                    wydatkiPomocaPublicznaSuma[i] += log5;
-                    wydatkiPomocaPublicznaSuma[years] += log5;
+                    wydatkiPomocaPublicznaSuma[i] += wPomocyPubRoku;
+                    wydatkiPomocaPublicznaSuma[years] += wPomocyPubRoku;
                     // Only the part of indirect costs not covered by public aid goes to other aid;
                     // for example 1000 indirect with 300 public adds 700 to other aid.
-                    wydatkiPozaPomocaSuma[i] += logPos - log5;
-                    wydatkiPozaPomocaSuma[years] += (logPos - log5);
+                    wydatkiPozaPomocaSuma[i] += kosztyPosRoku - wPomocyPubRoku;
+                    wydatkiPozaPomocaSuma[years] += (kosztyPosRoku - wPomocyPubRoku);
                 }
             }
             else
@@ -367,11 +365,11 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
             ((XmlElement)roki7[i].SelectSingleNode("Suma")).SetAttribute("val", doPomocySuma[i].ToString().Replace(",", "."));
             ((XmlElement)roki9[i].SelectSingleNode("Suma")).SetAttribute("val", wydatkiPomocaPublicznaSuma[i].ToString().Replace(",", "."));
             ((XmlElement)roki10[i].SelectSingleNode("Suma")).SetAttribute("val", wydatkiPozaPomocaSuma[i].ToString().Replace(",", "."));
-            double jakas = 0;
+            double wkladRoku = 0;
             // The private contribution total only sums the yearly values already present in its
             // row.
-            if (double.TryParse(((XmlElement)roki11[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ","), out jakas))
-                wklSuma += jakas;
+            if (double.TryParse(((XmlElement)roki11[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ","), out wkladRoku))
+                wklSuma += wkladRoku;
         }
 
 
@@ -388,22 +386,22 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
 
         for (int i = 0; i < years; i++)
         {
-            double cos1 = 0;
-            double cos2 = 0;
+            double crossFinRoku = 0;
+            double kosztyOgolRoku = 0;
 
             // Each year's cross-financing percentage is its share of that year's overall costs; a
             // year with no overall costs has none.
-            if (double.TryParse(cutDecimalText(((XmlElement)roki7[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")), out cos1))
+            if (double.TryParse(cutDecimalText(((XmlElement)roki7[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")), out crossFinRoku))
             {
-                crossFinRazem += cos1;
+                crossFinRazem += crossFinRoku;
 
                 if (kosztyOgolSumaSuma > 0)
                 {
-                    double.TryParse(cutDecimalText(((XmlElement)roki2[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")), out cos2);
+                    double.TryParse(cutDecimalText(((XmlElement)roki2[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")), out kosztyOgolRoku);
 
-                    double l = cos2 > 0 ? cos1 / cos2 : 0;
+                    double l = kosztyOgolRoku > 0 ? crossFinRoku / kosztyOgolRoku : 0;
                     l *= 100;
-                    l = (double)Math.Round(l, 2, MidpointRounding.AwayFromZero);
+                    l = Math.Round(l, 2, MidpointRounding.AwayFromZero);
                     ((XmlElement)roki8[i].SelectSingleNode("Suma")).SetAttribute("val", addZero(l.ToString()).Replace(",", "."));
                 }
                 else
@@ -425,7 +423,7 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
             // For example 5000 cross-financing out of 100000 overall gives 5.00.
             k = crossFinRazem / kosztyOgolSumaSuma;
             k *= 100;
-            k = (double)Math.Round(k, 2, MidpointRounding.AwayFromZero);
+            k = Math.Round(k, 2, MidpointRounding.AwayFromZero);
             doPomocySumaNode.SetAttribute("val", addZero(k.ToString()).Replace(",", "."));
         }
         else
@@ -456,13 +454,13 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
             {
                 if (double.TryParse(cutDecimalText(((XmlElement)roki3[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")), out b))
                 {
-                    if (b > 0 && ((XmlElement)_xmlDoc.DocumentElement.SelectSingleNode("//SzczegolowyBudzetProjektu/LiczycProcentyKP")).GetAttribute("val") == "T")
+                    if (b > 0 && ((XmlElement)xmlDoc.DocumentElement.SelectSingleNode("//SzczegolowyBudzetProjektu/LiczycProcentyKP")).GetAttribute("val") == "T")
                     {
                         // For example 10000 indirect with 60000 direct including 10000
                         // cross-financing gives 10000 / 50000 = 20.00 percent.
                         procCross3 = a / (b - crossfin);
                         procCross3 *= 100;
-                        procCross3 = (double)Math.Round(procCross3, 2, MidpointRounding.AwayFromZero);
+                        procCross3 = Math.Round(procCross3, 2, MidpointRounding.AwayFromZero);
                         ((XmlElement)roki5[i].SelectSingleNode("Suma")).SetAttribute("val", addZero(procCross3.ToString()).Replace(",", "."));
                         // Only years that produced a percentage feed the overall ratio, so the
                         // overall percentage matches those yearly bases.
@@ -487,11 +485,11 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
 
         // The overall percentage is computed only when percentages are enabled and there are
         // direct costs; otherwise it is written as 0.00.
-        if (kosztyBezSumaSuma > 0 && ((XmlElement)_xmlDoc.DocumentElement.SelectSingleNode("//SzczegolowyBudzetProjektu/LiczycProcentyKP")).GetAttribute("val") == "T")
+        if (kosztyBezSumaSuma > 0 && ((XmlElement)xmlDoc.DocumentElement.SelectSingleNode("//SzczegolowyBudzetProjektu/LiczycProcentyKP")).GetAttribute("val") == "T")
         {
             double proc2 = suma3 / crossfinSuma3;
             proc2 *= 100;
-            proc2 = (double)Math.Round(proc2, 2, MidpointRounding.AwayFromZero);
+            proc2 = Math.Round(proc2, 2, MidpointRounding.AwayFromZero);
             kosztyPosProSumaNode.SetAttribute("val", addZero(proc2.ToString()).Replace(",", "."));
         }
         else
@@ -502,7 +500,7 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
 
         // The recomputed values are passed on at the end so the copied values reflect the new
         // totals.
-        przepisywanieWartosci(_xmlDoc);
+        przepisywanieWartosci(xmlDoc);
     }
     /// <summary>
     /// Adds tasks to the detailed budget, the project budget and the schedule, then passes the
