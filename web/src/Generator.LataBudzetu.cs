@@ -21,9 +21,8 @@ public partial class Generator : System.Web.UI.Page
     /// date moved earlier with the same start trims trailing years, end date moved later with the
     /// same start appends years, and any other change rebuilds all years from the start year.
     /// </summary>
-    protected void wyliczanieLatBudzetu(XmlDocument _xmlDoc)
+    protected void wyliczanieLatBudzetu(XmlDocument xmlWniosek)
     {
-        XmlDocument xmlWniosek = _xmlDoc;
 
 
         if (xmlWniosek == null)
@@ -272,9 +271,8 @@ public partial class Generator : System.Web.UI.Page
     /// (SzczegolowyBudzetProjektu/Kategoria). Here amount zeroing starts at position 4, so position
     /// 3 is cloned with its values kept, like positions 0 and 1.
     /// </summary>
-    protected void wyliczanieLatSzczegolowegoBudzetu(XmlDocument _xmlDoc)
+    protected void wyliczanieLatSzczegolowegoBudzetu(XmlDocument xmlWniosek)
     {
-        XmlDocument xmlWniosek = _xmlDoc;
 
 
         if (xmlWniosek == null)

@@ -20,10 +20,9 @@ public partial class Generator : System.Web.UI.Page
     /// or extends the existing years. Every other case rebuilds the years from the first two Rok of
     /// each Etap. Unparsable dates or a start after the end leave the document unchanged.
     /// </summary>
-    protected void wyliczanieLatHarmonogramu(XmlDocument _xmlDoc)
+    protected void wyliczanieLatHarmonogramu(XmlDocument docXML)
     {
 
-        XmlDocument docXML = _xmlDoc;
         if (docXML == null)
         {
             // A null document leaves nothing to rebuild, so the user is sent to the session-end

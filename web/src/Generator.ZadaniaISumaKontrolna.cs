@@ -18,10 +18,9 @@ using System.Collections.Generic;
 public partial class Generator : System.Web.UI.Page
 {
     //metoda pomocnicza używana do rozdzielania i dodawania zadań.
-    private void DodajZadanie(string _txtAdd, int _rows, 
-        XmlDocument _xmlDoc) 
+    private void DodajZadanie(string _txtAdd, int rows, 
+        XmlDocument xmlDoc) 
     {
-        XmlDocument xmlDoc = _xmlDoc;
         if (xmlDoc == null)
         {
             Response.Redirect("SessionEnd.aspx");
@@ -35,7 +34,6 @@ public partial class Generator : System.Web.UI.Page
 
         // rows must not exceed the number of nodes matched by _txtAdd; a larger value makes
         // _xmlN[i] null and the Clone call throws.
-        int rows = _rows;
 
         //poranie węzłów o nazwie _textAdd
         XmlNodeList _xmlN = xmlDoc.DocumentElement.SelectNodes(_txtAdd);
@@ -192,20 +190,18 @@ public partial class Generator : System.Web.UI.Page
 
     //metoda pomocnicza używana do przepisywania wartości z 
     //"szczegółowego budżetu projektu" do "budżetu projektu".
-    private int przepisywanieWartosci(XmlDocument _xmlDoc) 
+    private int przepisywanieWartosci(XmlDocument xmlDoc) 
     {
-        XmlDocument xmlDoc = _xmlDoc;
         if (xmlDoc == null)
         {
             return -1;
         }
 
-        XmlDocument _doc = _xmlDoc;
 
         try
         {
             //pobranie starych wartości budżetu
-            XmlElement _OldBudzet = (XmlElement)_doc.DocumentElement.SelectSingleNode("Wniosek" +
+            XmlElement _OldBudzet = (XmlElement)xmlDoc.DocumentElement.SelectSingleNode("Wniosek" +
                     "/BudzetProjektu" +
                     "/KategoriaWydatku");
 
@@ -251,7 +247,7 @@ public partial class Generator : System.Web.UI.Page
 
 
             //pobranie nowych wartości budżetu
-            XmlElement _NewBudzet = (XmlElement)_doc.DocumentElement.SelectSingleNode("Wniosek" +
+            XmlElement _NewBudzet = (XmlElement)xmlDoc.DocumentElement.SelectSingleNode("Wniosek" +
                     "/SzczegolowyBudzetProjektu");
 
             //od kategorii 4.1
@@ -287,7 +283,7 @@ public partial class Generator : System.Web.UI.Page
                 .SelectNodes("Kategoria[Kategoria/@desc='Zadanie']");
 
             //pobranie miejsc na opis do harmonogram realizacji.
-            XmlNodeList _editOpNodes = _doc.DocumentElement.SelectNodes("//Wniosek/HarmonogramRealizacjiProjektu/" +
+            XmlNodeList _editOpNodes = xmlDoc.DocumentElement.SelectNodes("//Wniosek/HarmonogramRealizacjiProjektu/" +
                 "Harmonogram/EtapHarmonogramu[position()>2]/Etap[position()=1]/Opis");
 
             //pobranie ilości lat z nowego budżetu.
@@ -448,9 +444,8 @@ public partial class Generator : System.Web.UI.Page
     }
 
     //numerowanie podzadań w formatkach
-    private void numPodzadania(XmlDocument _xmlDoc)
+    private void numPodzadania(XmlDocument doc)
     {
-        XmlDocument doc = _xmlDoc;
         int num = 1;
         // The first two matching categories are skipped, and numbering starts at 1 for the third.
         XmlNodeList el = doc.DocumentElement.SelectNodes("//Wniosek/SzczegolowyBudzetProjektu/Kategoria[@csvType='2' and position()>2]");
@@ -499,12 +494,10 @@ public partial class Generator : System.Web.UI.Page
         return sumaKontrolna((XmlDocument)_xmlDoc.Clone(), _xmlDoc);
     }
 
-    private string sumaKontrolna(XmlDocument docToControl, XmlDocument _xmlDocOrg)
+    private string sumaKontrolna(XmlDocument dataToControl, XmlDocument doc)
     {
-        XmlDocument doc = _xmlDocOrg;
         MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
 
-        XmlDocument dataToControl = docToControl;
         XmlElement slowniki = (XmlElement)dataToControl.DocumentElement.SelectSingleNode("//Slowniki");
         XmlElement sumaKontrolna = (XmlElement)dataToControl.DocumentElement.SelectSingleNode("//SumaKontrolna");
         XmlElement listaBledow = (XmlElement)dataToControl.DocumentElement.SelectSingleNode("//ListaBledow");

@@ -108,7 +108,7 @@ public partial class Generator : System.Web.UI.Page
     /**
      * Pobranie danych z formularza i przepisanie do dokumentu xml
      */
-    private XmlDocument PobierzDaneZFormularza(XmlDocument _xmlDoc)
+    private XmlDocument PobierzDaneZFormularza(XmlDocument xmlWniosek)
     {
         //wczytanie danych z formularza
         Byte[] bytes = Request.BinaryRead(Request.TotalBytes - (int)Request.InputStream.Position);
@@ -137,7 +137,6 @@ public partial class Generator : System.Web.UI.Page
         }
         try
         { 
-            XmlDocument xmlWniosek = _xmlDoc;
             XmlElement root = xmlWniosek.DocumentElement;
             foreach (string key in pageParams.AllKeys)
             {
@@ -174,7 +173,7 @@ public partial class Generator : System.Web.UI.Page
         }
         catch (Exception) //exception is thrown if someone try to manipulate post data 
         {
-            if (_xmlDoc == null) Response.Redirect("SessionEnd.aspx");
+            if (xmlWniosek == null) Response.Redirect("SessionEnd.aspx");
             return null;
         }
     }
@@ -254,10 +253,9 @@ public partial class Generator : System.Web.UI.Page
         }
     }
 
-    private void Validation(XmlDocument _xmlDocWniosek)
+    private void Validation(XmlDocument xmlDocWniosek)
     {
         int nrBledu = 0;
-        XmlDocument xmlDocWniosek = _xmlDocWniosek;
         XmlElement listaBledow;
         if (xmlDocWniosek.DocumentElement.SelectNodes("ListaBledow").Count > 0)
         {
