@@ -183,34 +183,34 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
         double kosztyPosSuma = 0;
 
 
-        XmlNodeList roki2 = kosztyOgol.SelectNodes("Rok");
+        XmlNodeList rokiKosztyOgol = kosztyOgol.SelectNodes("Rok");
         XmlElement kosztyOgolSumaNode = (XmlElement)kosztyOgol.SelectSingleNode("Razem");
 
-        XmlNodeList roki3 = kosztyBez.SelectNodes("Rok");
+        XmlNodeList rokiKosztyBez = kosztyBez.SelectNodes("Rok");
         XmlElement kosztyBezSumaNode = (XmlElement)kosztyBez.SelectSingleNode("Razem");
 
-        XmlNodeList roki4 = kosztyPos.SelectNodes("Rok");
+        XmlNodeList rokiKosztyPos = kosztyPos.SelectNodes("Rok");
         XmlElement kosztyPosSumaNode = (XmlElement)kosztyPos.SelectSingleNode("Razem");
 
-        XmlNodeList roki5 = kosztyPosPro.SelectNodes("Rok");
+        XmlNodeList rokiKosztyPosPro = kosztyPosPro.SelectNodes("Rok");
         XmlElement kosztyPosProSumaNode = (XmlElement)kosztyPosPro.SelectSingleNode("Razem");
 
-        XmlNodeList roki6 = wPomocyPub.SelectNodes("Rok");
+        XmlNodeList rokiWPomocyPub = wPomocyPub.SelectNodes("Rok");
         XmlElement wPomocyPubSumaNode = (XmlElement)wPomocyPub.SelectSingleNode("Razem");
 
-        XmlNodeList roki7 = crossFin.SelectNodes("Rok");
+        XmlNodeList rokiCrossFin = crossFin.SelectNodes("Rok");
         XmlElement crossFinSumaNode = (XmlElement)crossFin.SelectSingleNode("Razem");
 
-        XmlNodeList roki8 = doPomocy.SelectNodes("Rok");
+        XmlNodeList rokiDoPomocy = doPomocy.SelectNodes("Rok");
         XmlElement doPomocySumaNode = (XmlElement)doPomocy.SelectSingleNode("Razem");
 
-        XmlNodeList roki9 = pomocPublicznaKlon.SelectNodes("Rok");
+        XmlNodeList rokiPomocPubliczna = pomocPublicznaKlon.SelectNodes("Rok");
         XmlElement pomocPublicznaSumaNode = (XmlElement)pomocPublicznaKlon.SelectSingleNode("Razem");
 
-        XmlNodeList roki10 = pozaPomocaKlon.SelectNodes("Rok");
+        XmlNodeList rokiPozaPomoca = pozaPomocaKlon.SelectNodes("Rok");
         XmlElement pozaPomocaSumaNode = (XmlElement)pozaPomocaKlon.SelectSingleNode("Razem");
 
-        XmlNodeList roki11 = wklad.SelectNodes("Rok");
+        XmlNodeList rokiWklad = wklad.SelectNodes("Rok");
         XmlElement wklSumaNode = (XmlElement)wklad.SelectSingleNode("Razem");
 
         double wPomocyPubSumaSuma = 0;
@@ -221,7 +221,7 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
 
         for (int i = 0; i < years; i++)
         {
-            ((XmlElement)roki3[i].SelectSingleNode("Suma")).SetAttribute("val", addZero(kosztyBezSuma[i].ToString()).Replace(",", "."));
+            ((XmlElement)rokiKosztyBez[i].SelectSingleNode("Suma")).SetAttribute("val", addZero(kosztyBezSuma[i].ToString()).Replace(",", "."));
         }
 
         // T means the indirect costs are split between public aid and other aid using the
@@ -239,7 +239,7 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
 
             // The text written just above is reparsed; on failure it is only rewritten in
             // normalised form and adds nothing to the yearly total.
-            if (double.TryParse(cutDecimalText(((XmlElement)roki3[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")),
+            if (double.TryParse(cutDecimalText(((XmlElement)rokiKosztyBez[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")),
                     out kosztyBezRoku))
             {
                 rokSuma += kosztyBezRoku;
@@ -247,13 +247,13 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
             }
             else
             {
-                ((XmlElement)roki3[i].SelectSingleNode("Suma")).SetAttribute("val",
-                    cutDecimalText(((XmlElement)roki3[i].SelectSingleNode("Suma")).GetAttribute("val")).Replace(",", "."));
+                ((XmlElement)rokiKosztyBez[i].SelectSingleNode("Suma")).SetAttribute("val",
+                    cutDecimalText(((XmlElement)rokiKosztyBez[i].SelectSingleNode("Suma")).GetAttribute("val")).Replace(",", "."));
             }
 
 
             // Indirect costs per year are read from the row as entered, not computed here.
-            if (double.TryParse(cutDecimalText(((XmlElement)roki4[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")),
+            if (double.TryParse(cutDecimalText(((XmlElement)rokiKosztyPos[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")),
                     out kosztyPosRoku))
             {
                 rokSuma += kosztyPosRoku;
@@ -265,7 +265,7 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
                     wydatkiPozaPomocaSuma[years] += kosztyPosRoku;
                 }
                 else if (
-                    double.TryParse(cutDecimalText(((XmlElement)roki6[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")),
+                    double.TryParse(cutDecimalText(((XmlElement)rokiWPomocyPub[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")),
                         out wPomocyPubRoku))
                 {
                     wydatkiPomocaPublicznaSuma[i] += wPomocyPubRoku;
@@ -278,12 +278,12 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
             }
             else
             {
-                ((XmlElement)roki4[i].SelectSingleNode("Suma")).SetAttribute("val",
-                    cutDecimalText(((XmlElement)roki4[i].SelectSingleNode("Suma")).GetAttribute("val")).Replace(",", "."));
+                ((XmlElement)rokiKosztyPos[i].SelectSingleNode("Suma")).SetAttribute("val",
+                    cutDecimalText(((XmlElement)rokiKosztyPos[i].SelectSingleNode("Suma")).GetAttribute("val")).Replace(",", "."));
             }
 
 
-            ((XmlElement)roki2[i].SelectSingleNode("Suma")).SetAttribute("val", addZero(rokSuma.ToString()).Replace(",", "."));
+            ((XmlElement)rokiKosztyOgol[i].SelectSingleNode("Suma")).SetAttribute("val", addZero(rokSuma.ToString()).Replace(",", "."));
         }
 
         kosztyPosSumaNode.SetAttribute("val", addZero(kosztyPosSuma.ToString()).Replace(",", "."));
@@ -362,13 +362,13 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
 
         for (int i = 0; i < years; i++)
         {
-            ((XmlElement)roki7[i].SelectSingleNode("Suma")).SetAttribute("val", doPomocySuma[i].ToString().Replace(",", "."));
-            ((XmlElement)roki9[i].SelectSingleNode("Suma")).SetAttribute("val", wydatkiPomocaPublicznaSuma[i].ToString().Replace(",", "."));
-            ((XmlElement)roki10[i].SelectSingleNode("Suma")).SetAttribute("val", wydatkiPozaPomocaSuma[i].ToString().Replace(",", "."));
+            ((XmlElement)rokiCrossFin[i].SelectSingleNode("Suma")).SetAttribute("val", doPomocySuma[i].ToString().Replace(",", "."));
+            ((XmlElement)rokiPomocPubliczna[i].SelectSingleNode("Suma")).SetAttribute("val", wydatkiPomocaPublicznaSuma[i].ToString().Replace(",", "."));
+            ((XmlElement)rokiPozaPomoca[i].SelectSingleNode("Suma")).SetAttribute("val", wydatkiPozaPomocaSuma[i].ToString().Replace(",", "."));
             double wkladRoku = 0;
             // The private contribution total only sums the yearly values already present in its
             // row.
-            if (double.TryParse(((XmlElement)roki11[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ","), out wkladRoku))
+            if (double.TryParse(((XmlElement)rokiWklad[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ","), out wkladRoku))
                 wklSuma += wkladRoku;
         }
 
@@ -391,25 +391,25 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
 
             // Each year's cross-financing percentage is its share of that year's overall costs; a
             // year with no overall costs has none.
-            if (double.TryParse(cutDecimalText(((XmlElement)roki7[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")), out crossFinRoku))
+            if (double.TryParse(cutDecimalText(((XmlElement)rokiCrossFin[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")), out crossFinRoku))
             {
                 crossFinRazem += crossFinRoku;
 
                 if (kosztyOgolSumaSuma > 0)
                 {
-                    double.TryParse(cutDecimalText(((XmlElement)roki2[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")), out kosztyOgolRoku);
+                    double.TryParse(cutDecimalText(((XmlElement)rokiKosztyOgol[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")), out kosztyOgolRoku);
 
                     double l = kosztyOgolRoku > 0 ? crossFinRoku / kosztyOgolRoku : 0;
                     l *= 100;
                     l = Math.Round(l, 2, MidpointRounding.AwayFromZero);
-                    ((XmlElement)roki8[i].SelectSingleNode("Suma")).SetAttribute("val", addZero(l.ToString()).Replace(",", "."));
+                    ((XmlElement)rokiDoPomocy[i].SelectSingleNode("Suma")).SetAttribute("val", addZero(l.ToString()).Replace(",", "."));
                 }
                 else
                 {
-                    ((XmlElement)roki8[i].SelectSingleNode("Suma")).SetAttribute("val", "0.00");
+                    ((XmlElement)rokiDoPomocy[i].SelectSingleNode("Suma")).SetAttribute("val", "0.00");
                 }
 
-                ((XmlElement)roki7[i].SelectSingleNode("Suma")).SetAttribute("val", cutDecimalText(((XmlElement)roki7[i].SelectSingleNode("Suma")).GetAttribute("val")).Replace(",", "."));
+                ((XmlElement)rokiCrossFin[i].SelectSingleNode("Suma")).SetAttribute("val", cutDecimalText(((XmlElement)rokiCrossFin[i].SelectSingleNode("Suma")).GetAttribute("val")).Replace(",", "."));
             }
         }
         // This overwrites the total set earlier with the sum of the parsed yearly values.
@@ -448,11 +448,11 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
 
             // Cross-financing is removed from the direct costs to form the base of the
             // indirect-cost percentage.
-            double.TryParse(roki7[i].SelectSingleNode("Suma/@val").Value.Replace(".", ","), out crossfin);
+            double.TryParse(rokiCrossFin[i].SelectSingleNode("Suma/@val").Value.Replace(".", ","), out crossfin);
 
-            if (double.TryParse(((XmlElement)roki4[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ","), out a))
+            if (double.TryParse(((XmlElement)rokiKosztyPos[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ","), out a))
             {
-                if (double.TryParse(cutDecimalText(((XmlElement)roki3[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")), out b))
+                if (double.TryParse(cutDecimalText(((XmlElement)rokiKosztyBez[i].SelectSingleNode("Suma")).GetAttribute("val").Replace(".", ",")), out b))
                 {
                     if (b > 0 && ((XmlElement)xmlDoc.DocumentElement.SelectSingleNode("//SzczegolowyBudzetProjektu/LiczycProcentyKP")).GetAttribute("val") == "T")
                     {
@@ -461,7 +461,7 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
                         procCross3 = a / (b - crossfin);
                         procCross3 *= 100;
                         procCross3 = Math.Round(procCross3, 2, MidpointRounding.AwayFromZero);
-                        ((XmlElement)roki5[i].SelectSingleNode("Suma")).SetAttribute("val", addZero(procCross3.ToString()).Replace(",", "."));
+                        ((XmlElement)rokiKosztyPosPro[i].SelectSingleNode("Suma")).SetAttribute("val", addZero(procCross3.ToString()).Replace(",", "."));
                         // Only years that produced a percentage feed the overall ratio, so the
                         // overall percentage matches those yearly bases.
                         suma3 += a;
@@ -469,16 +469,16 @@ public partial class Generator : System.Web.UI.Page, System.Web.SessionState.IRe
                     }
                     else
                     {
-                        ((XmlElement)roki5[i].SelectSingleNode("Suma")).SetAttribute("val", "0.00");
+                        ((XmlElement)rokiKosztyPosPro[i].SelectSingleNode("Suma")).SetAttribute("val", "0.00");
                     }
 
 
-                    ((XmlElement)roki3[i].SelectSingleNode("Suma")).SetAttribute("val", cutDecimalText(((XmlElement)roki3[i].SelectSingleNode("Suma")).GetAttribute("val")).Replace(",", "."));
+                    ((XmlElement)rokiKosztyBez[i].SelectSingleNode("Suma")).SetAttribute("val", cutDecimalText(((XmlElement)rokiKosztyBez[i].SelectSingleNode("Suma")).GetAttribute("val")).Replace(",", "."));
 
                 }
                 else
                 {
-                    ((XmlElement)roki5[i].SelectSingleNode("Suma")).SetAttribute("val", "0.00");
+                    ((XmlElement)rokiKosztyPosPro[i].SelectSingleNode("Suma")).SetAttribute("val", "0.00");
                 }
             }
         }
