@@ -44,16 +44,16 @@ public partial class Download: System.Web.UI.Page
                     xmlDoc.XmlResolver = null;
                     xmlDoc.Load(plikDoPobrania);
 
-                    XmlNode w = xmlDoc.DocumentElement.SelectSingleNode("Slowniki");
-                    if (w != null)
-                        xmlDoc.DocumentElement.RemoveChild(w);
+                    XmlNode slowniki = xmlDoc.DocumentElement.SelectSingleNode("Slowniki");
+                    if (slowniki != null)
+                        xmlDoc.DocumentElement.RemoveChild(slowniki);
 
                     // The //ListaBledow search covers the whole document, but RemoveChild only
                     // works when the match is a direct child of the root. A deeper match throws,
                     // and the catch block then ends the response.
-                    XmlElement w2 = (XmlElement)xmlDoc.DocumentElement.SelectSingleNode("//ListaBledow");
-                    if (w2 != null)
-                        xmlDoc.DocumentElement.RemoveChild(w2);
+                    XmlElement listaBledow = (XmlElement)xmlDoc.DocumentElement.SelectSingleNode("//ListaBledow");
+                    if (listaBledow != null)
+                        xmlDoc.DocumentElement.RemoveChild(listaBledow);
 
                     String strXmlDoc = xmlDoc.OuterXml;
                     // Content-Length is taken from the UTF-8 byte count, not from the string

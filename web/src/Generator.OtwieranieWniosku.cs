@@ -96,7 +96,7 @@ public partial class Generator : System.Web.UI.Page
                 }
 
                 var sumaKontrolnaIn = ((XmlElement)aXml.DocumentElement.SelectSingleNode("SumaKontrolna")).GetAttribute("val");
-                var sumaKontrolna1 = sumaKontrolna((XmlDocument)aXml.Clone(), aXml);
+                var sumaKontrolnaObliczona = sumaKontrolna((XmlDocument)aXml.Clone(), aXml);
 
                 bool mozliwoscOdczytuSekcjiBudzetu = true;
                 try
@@ -455,7 +455,7 @@ public partial class Generator : System.Web.UI.Page
                 }
                 else
                 {
-                    if (sumaKontrolnaIn == sumaKontrolna1)
+                    if (sumaKontrolnaIn == sumaKontrolnaObliczona)
                     {
                         LabelInfo.Text = "";
                         errorLabel.Text = "Dokument został wczytany poprawnie<BR>";

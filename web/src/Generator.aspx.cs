@@ -241,7 +241,7 @@ public partial class Generator : Page
 
                         if (txtAdd.Text == "Wniosek/SzczegolowyBudzetProjektu/Kategoria")
                         {
-                            XmlNodeList harmNodes = xmlDoc.DocumentElement.SelectNodes("//Wniosek/BudzetProjektu/KategoriaWydatku/Kategoria[@add='1']");
+                            XmlNodeList kategorieBudzetu = xmlDoc.DocumentElement.SelectNodes("//Wniosek/BudzetProjektu/KategoriaWydatku/Kategoria[@add='1']");
                             XmlNode harmNode = xmlDoc.DocumentElement.SelectSingleNode("//Wniosek/HarmonogramRealizacjiProjektu/Harmonogram/EtapHarmonogramu[@guidZadanie='" + numRow + "']");
                             if (harmNode != null)
                             {
@@ -250,13 +250,13 @@ public partial class Generator : Page
                             }
 
 
-                            if (harmNodes.Count > 4)
+                            if (kategorieBudzetu.Count > 4)
                             {
-                                XmlNode parentSumaOgolem = harmNodes[0].ParentNode;
-                                if (harmNodes[harmNodes.Count - 1] != null)
-                                    parentSumaOgolem.RemoveChild(harmNodes[harmNodes.Count - 1]);
-                                if (harmNodes[harmNodes.Count - 2] != null)
-                                    parentSumaOgolem.RemoveChild(harmNodes[harmNodes.Count - 2]);
+                                XmlNode parentSumaOgolem = kategorieBudzetu[0].ParentNode;
+                                if (kategorieBudzetu[kategorieBudzetu.Count - 1] != null)
+                                    parentSumaOgolem.RemoveChild(kategorieBudzetu[kategorieBudzetu.Count - 1]);
+                                if (kategorieBudzetu[kategorieBudzetu.Count - 2] != null)
+                                    parentSumaOgolem.RemoveChild(kategorieBudzetu[kategorieBudzetu.Count - 2]);
 
                                 int res = przepisywanieWartosci(xmlDoc);
                                 if (res == -1)
@@ -565,16 +565,16 @@ public partial class Generator : Page
                 // dodaj kolumnę
                 else if (!string.IsNullOrEmpty(txtAdd.Text) && !string.IsNullOrEmpty(txtAddCol.Text) && txtAddMod.Text == "Col") {
                     XmlNodeList nodes = xmlDoc.DocumentElement.SelectNodes(txtAdd.Text);
-                    foreach (XmlNode nodeList in nodes) {
+                    foreach (XmlNode wiersz in nodes) {
                         XmlElement newNode = xmlDoc.CreateElement(txtAddCol.Text);
                         newNode.SetAttribute("val", "0");
 
-                        if (((XmlElement)nodeList).GetAttribute("break") == "1")
+                        if (((XmlElement)wiersz).GetAttribute("break") == "1")
                             newNode.SetAttribute("break", "1");
 
-                        XmlNodeList selectNodes = nodeList.SelectNodes(txtAddCol.Text);
+                        XmlNodeList selectNodes = wiersz.SelectNodes(txtAddCol.Text);
                         XmlNode lastNode = selectNodes[selectNodes.Count - 1];
-                        nodeList.InsertAfter(newNode, lastNode);
+                        wiersz.InsertAfter(newNode, lastNode);
                     }
                 }
                 // Nowy Dokument
